@@ -1,0 +1,185 @@
+using GarmeNo.CustomControls;
+using GarmeNo.Helper;
+using GarmeNo.Models.Product;
+using GarmeNo.Servicies;
+using GarmeNo.Servicies.Product;
+using GarmeNo.Services.Remote;
+using GarmeNo.UserControls;
+using GarmeNo.Utility;
+using GarmeNo.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Plugin.Connectivity.Abstractions;
+using Plugin.Connectivity;
+using GarmeNo.Services;
+using GarmeNo.Models;
+using GarmeNo.Servicies.Workload;
+
+namespace GarmeNo.Pages
+{
+    public partial class ManageProduct : ManageProductPageXaml
+    {
+        /// <summary>
+        /// Handles one scan: adds one to the matching item's count and saves it. Signed-out users
+        /// get a local-only path, while signed-in users can also look the code up online.
+        /// </summary>
+        private async void Testing(string barcode)
+        {
+            if(!viewModel.IsAuthenticated)
+            {
+                var barcodeItem = new ProStockDatabaseService();
+                var itemList = await barcodeItem.GetItemsAsync();
+                // Built up front but used only when no list or database match exists. Its Id is
+                // the stored item count plus one, so with 12 stored items the new entry gets Id
+                // 13.
+                var ProductTest = new ProductStockDto()
+                {
+                    Id = itemList.Count + 1,
+                    StockTakeId = viewModel.SelectedStockTakeId,
+                    ActualCounted = 1,
+                    Iscounted = true,
+                    IsCurrentlyUpdate = true,
+                    Barcode = barcode
+                };
+                ProStockDatabaseService databaseService = new ProStockDatabaseService();
+                // The in-memory list is checked first, and the database for the selected stock
+                // take only when the list has no match.
+                var product = viewModel.ProductList.Where(x => x.Barcode == barcode).FirstOrDefault();
+
+                if (product == null)
+                {
+                    var item = await databaseService.GetItemWithBarcode(barcode, viewModel.SelectedStockTakeId);
+                    product = item;
+                }
+
+                if (product != null)
+                {
+                    product.ActualCounted += 1;
+                    product.Iscounted = true;
+                    product.IsCurrentlyUpdate = true;
+                    // When not showing all items, a counted item leaves the list. When showing
+                    // all, it is replaced in place, or put at the top if it was not listed.
+                    if (IsAllCounted == false)
+                    {
+                        viewModel.ProductList.Remove(viewModel.ProductList.Where(x=>x.Barcode == product.Barcode).FirstOrDefault());
+                    }
+                    else
+                    {
+                        var index = viewModel.ProductList.IndexOf(viewModel.ProductList.Where(x => x.Barcode == product.Barcode).FirstOrDefault());
+                        if (index < 0)
+                        {
+                            viewModel.ProductList.Insert(0, product);
+                        }
+                        else
+                        {
+                            viewModel.ProductList[index] = product;
+                        }
+                    }
+                    await proStockDatabase.SaveItemAsync(product);
+                }
+                else
+                {
+
+                    // A code with no match is stored as a new counted entry with a count of one.
+                    // It is shown only when all items are listed.
+                    ProductTest.Iscounted = true;
+                    ProductTest.IsCurrentlyUpdate = true;
+                    if (IsAllCounted == true)
+                    {
+                        viewModel.ProductList.Insert(0, ProductTest); 
+                    }
+                    await proStockDatabase.InsertItemAsync(ProductTest);
+                }
+            }
+            else
+            {
+                var updateCount = new ProStockDatabaseService();
+
+                var product = viewModel.ProductList.Where(x => x.Barcode == barcode).FirstOrDefault();
+                if(product == null )
+                {
+                    var item = await updateCount.GetItemWithBarcode(barcode, viewModel.SelectedStockTakeId);
+                    product = item;
+                }
+                // The online lookup is tried only after both local sources miss. A result counts
+                // only if it was found in the stock take, and it is then tied to the selected
+                // stock take.
+                if (product == null)
+                {
+                    var item = await viewModel.GetStockTakeByBarcode(barcode);
+                    product = item;
+                    if (product != null && product.FoundProductInStockTake)
+                        product.StockTakeId = viewModel.SelectedStockTakeId;
+                    else
+                        product = null;
+                }
+                if (product != null)
+                {
+                    product.ActualCounted += 1;
+                    product.Iscounted = true;
+                    product.IsCurrentlyUpdate = true;
+                    if (IsAllCounted == false)
+                    {
+                        viewModel.ProductList.Remove(viewModel.ProductList.Where(x => x.Barcode == product.Barcode).FirstOrDefault());
+                    }
+                    else
+                    {
+                        var index = viewModel.ProductList.IndexOf(viewModel.ProductList.Where(x => x.Barcode == product.Barcode).FirstOrDefault());
+                        if(index < 0)
+                        {
+                            viewModel.ProductList.Insert(0, product);
+                        }
+                        else
+                        {
+                            viewModel.ProductList[index] = product;
+                        }
+                        
+                    }
+                    await proStockDatabase.SaveItemAsync(product);
+                }
+                else
+                {
+                    // With no match anywhere, the not-found view is shown, faded over 1.5 seconds
+                    // and hidden again. No item is saved.
+                    noMatchView.Opacity = 1;
+                    await noMatchView.FadeTo(1, 1500);
+                    noMatchView.Opacity = 0;
+                }
+            }
+        }
+        
+        void UnFocused_Entry(object sender, PropertyChangedEventArgs e)
+        {
+            if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+            {
+                // This restores the scanner row to 35 star units on iOS, after the focus handler
+                // collapsed it.
+                ScannerGridHeight.Height = new GridLength(35, GridUnitType.Star);
+            }
+        }
+
+        void Focused_Entry(object sender, PropertyChangedEventArgs e)
+        {
+            if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+            {
+                // On iOS, the scanner row is collapsed while a count field is edited, leaving room
+                // for the keyboard.
+                ScannerGridHeight.Height = new GridLength(0, GridUnitType.Star);
+                var entry = (Entry)sender;
+                if (entry.BindingContext != null && entry.BindingContext is ProductStockDto)
+                {
+                    // This selects the whole count so typing replaces it, then scrolls the row
+                    // into view.
+                    entry.CursorPosition = 0;
+                    entry.SelectionLength = entry.Text.Length;
+                    barcodeListView.ScrollTo(entry.BindingContext, ScrollToPosition.End, true);
+                }
+            }
+        }
+    }
+}

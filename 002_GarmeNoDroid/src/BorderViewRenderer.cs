@@ -1,0 +1,25 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Views;
+using GarmeNo.Droid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform;
+using Xamarin.Forms.Platform.Android;
+
+namespace GarmeNo.Droid
+{
+    public class BorderViewRenderer : VisualElementRenderer<StackLayout>
+    {
+        public BorderViewRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.StackLayout> e)
+        {
+            base.OnElementChanged(e);
+            // This numeric id comes from the generated resource table, so it has to be updated
+            // whenever the resources are regenerated.
+            SetBackgroundDrawable(this.Resources.GetDrawable(2131492870));
+        }
+    }
+}
