@@ -7,6 +7,7 @@ using GarmeNo.UserControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(GarmeNo.UserControls.BlankViewCell), typeof(GarmeNo.Droid.BlankViewCellRenderer))]
 namespace GarmeNo.Droid
 {
     public class BlankViewCellRenderer : ViewCellRenderer

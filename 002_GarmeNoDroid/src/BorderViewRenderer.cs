@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(GarmeNo.UserControls.BorderView), typeof(GarmeNo.Droid.BorderViewRenderer))]
 namespace GarmeNo.Droid
 {
     public class BorderViewRenderer : VisualElementRenderer<StackLayout>

@@ -1,11 +1,6 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using GarmeNo.Builders;
-using GarmeNo.Controls;
-using GarmeNo.Enums;
-using GarmeNo.Managers;
-using GarmeNo.Renderers;
 using GarmeNo.ViewModels;
 
 namespace GarmeNo.Pages

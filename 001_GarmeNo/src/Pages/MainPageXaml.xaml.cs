@@ -3,9 +3,9 @@ using GarmeNo.ViewModels;
 namespace GarmeNo.Pages
 {
     /// <summary>
-    /// Layout and behaviour come from the base page and MainViewModel.
+    /// Layout and behaviour come from the base page and StockTakeViewModel.
     /// </summary>
-    public class MainPageXaml : BaseContentPage<MainViewModel>
+    public class MainPageXaml : BaseContentPage<StockTakeViewModel>
     {
         public MainPageXaml()
         {

@@ -1,11 +1,7 @@
-using GarmeNo.CustomControls;
-using GarmeNo.Helper;
 using GarmeNo.Models.Product;
 using GarmeNo.Servicies;
 using GarmeNo.Servicies.Product;
-using GarmeNo.Services.Remote;
 using GarmeNo.UserControls;
-using GarmeNo.Utility;
 using GarmeNo.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -18,7 +14,6 @@ using Plugin.Connectivity.Abstractions;
 using Plugin.Connectivity;
 using GarmeNo.Services;
 using GarmeNo.Models;
-using GarmeNo.Servicies.Workload;
 
 namespace GarmeNo.Pages
 {
@@ -153,7 +148,7 @@ namespace GarmeNo.Pages
             }
         }
         
-        void UnFocused_Entry(object sender, PropertyChangedEventArgs e)
+        void UnFocused_Entry(object sender, FocusEventArgs e)
         {
             if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
             {
@@ -163,7 +158,7 @@ namespace GarmeNo.Pages
             }
         }
 
-        void Focused_Entry(object sender, PropertyChangedEventArgs e)
+        void Focused_Entry(object sender, FocusEventArgs e)
         {
             if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
             {

@@ -8,6 +8,29 @@ namespace GarmeNo.Pages
 {
 	public partial class ManageProduct : global::GarmeNo.Pages.ManageProductPageXaml
 	{
+		RowDefinition ScannerGridHeight;
+		StackLayout mainStackView, flashView, noMatchView, searchBar, unCountedView, countedView, noSearchBar;
+		Image imgLight;
+		Label UdDownArrow, lblUnCounted, lblCounted;
+		Grid DetailGrid;
+		BoxView boxUnCounted, boxCounted;
+		Entry FilterEntry;
+		MainListView barcodeListView;
+
+		/// <summary>
+		/// Makes one row of the product list each time the list asks for one.
+		/// </summary>
+		sealed class ProductTemplateLoader
+		{
+			internal object[] parentValues;
+			internal ManageProduct root;
+
+			internal object LoadDataTemplate()
+			{
+				return root.InitSubDataTemplate().CreateContent();
+			}
+		}
+
 		/// <summary>
 		/// Builds the page in code; ScannerGridHeight is kept so the scanner row can be resized.
 		/// </summary>
@@ -98,7 +121,7 @@ namespace GarmeNo.Pages
 			};
 			RelativeLayout.SetWidthConstraint(mainStackView, Constraint.RelativeToParent(parent => parent.Width));
 			RelativeLayout.SetHeightConstraint(mainStackView, Constraint.RelativeToParent(parent => parent.Height));
-			scannerLayout.Children.Add(mainStackView);
+			((System.Collections.Generic.ICollection<View>)scannerLayout.Children).Add(mainStackView);
 
 			flashView = new StackLayout
 			{
@@ -111,7 +134,7 @@ namespace GarmeNo.Pages
 			RelativeLayout.SetXConstraint(flashView, Constraint.RelativeToView(mainStackView, (parent, view) => view.X));
 			RelativeLayout.SetWidthConstraint(flashView, Constraint.RelativeToParent(parent => parent.Width));
 			RelativeLayout.SetHeightConstraint(flashView, Constraint.RelativeToParent(parent => parent.Height));
-			scannerLayout.Children.Add(flashView);
+			((System.Collections.Generic.ICollection<View>)scannerLayout.Children).Add(flashView);
 
 			var overlayLayout = new StackLayout
 			{
@@ -178,7 +201,7 @@ namespace GarmeNo.Pages
 			};
 			lightLayout.Children.Add(imgLight);
 			overlayLayout.Children.Add(lightLayout);
-			scannerLayout.Children.Add(overlayLayout);
+			((System.Collections.Generic.ICollection<View>)scannerLayout.Children).Add(overlayLayout);
 			mainGrid.Children.Add(scannerLayout);
 
 			// Session header info

@@ -10,11 +10,9 @@ using GarmeNo.Servicies.Product;
 using GarmeNo.ViewModels;
 using GarmeNo.Resources;
 using GarmeNo.Helpers;
-using GarmeNo.Models.Store;
 using GarmeNo.Models.Stock;
 using GarmeNo.Servicies.Stock;
-using GarmeNo.Servicies.Store;
-using GarmeNo.ViewModels.ViewModel;
+using static GarmeNo.ViewModels.ViewModel;
 using GarmeNo.Models.PO;
 
 namespace GarmeNo.Pages
@@ -38,6 +36,7 @@ namespace GarmeNo.Pages
             InitializeComponent();
             viewModel = (ManageProductViewModel)BindingContext;
             proStockDatabase = new ProStockDatabaseService();
+            stockDatabase = new StockDatabaseService();
             InitializeViews();
         }
 
@@ -70,6 +69,7 @@ namespace GarmeNo.Pages
             }
 
             proStockDatabase = new ProStockDatabaseService();
+            stockDatabase = new StockDatabaseService();
             viewModel = (ManageProductViewModel)BindingContext;
             viewModel.SelectedStockTakeId = Id;
         }
@@ -576,7 +576,7 @@ namespace GarmeNo.Pages
             }
         }
 
-        void txtCount_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        void txtCount_PropertyChanged(object sender, FocusEventArgs e)
         {
             // On iOS the scanner row is shrunk to a fixed 35 units whenever a count Entry changes,
             // leaving room for the keyboard.

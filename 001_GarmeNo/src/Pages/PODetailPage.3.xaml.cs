@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
-using ZXing.Mobile;
 
 using GarmeNo.Interfaces;
 using GarmeNo.Models.PO;

@@ -1,16 +1,11 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using GarmeNo.PageModels;
-using GarmeNo.Helpers.DependencyInterface;
 using GarmeNo.Models;
 using GarmeNo.Resources;
 using GarmeNo.Helpers;
-using GarmeNo.Common;
 
 using System.Windows.Input;
 using GarmeNo.UserControls;
-using GarmeNo.Controls;
-using GarmeNo.Model;
 using GarmeNo.ViewModels;
 
 namespace GarmeNo.Pages
@@ -19,6 +14,8 @@ namespace GarmeNo.Pages
     {
         private sealed partial class ha
         {
+            internal PODetailPage root;
+
             /// <summary>
             /// Builds one purchase order line cell in code. Each call returns a new cell, so every
             /// row gets its own entry, buttons and handlers, all wired to the page instance held in

@@ -76,6 +76,10 @@ namespace GarmeNo.Pages
         {
             NavigationPage.SetHasNavigationBar(this, false);
             ViewModel.PODetailPage = this;
+            // Each row is built by the ha cell builder; a ListView needs a Cell from its template.
+            var lineTemplate = new DataTemplate();
+            ((Xamarin.Forms.Internals.IDataTemplate)lineTemplate).LoadTemplate = new ha { root = this }.LoadDataTemplate;
+            barcodeListView.ItemTemplate = lineTemplate;
             DefineGestures();
             InitializeZxing();
             SetSelectedTab(false);
@@ -256,7 +260,7 @@ namespace GarmeNo.Pages
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     viewModel.BackOrderBarCode = result.Text;
-                    TestingMethod();
+                    ScannerView_OnScanResult(result);
                 });
             mainStackView.Children.Add(zxing);
         }
@@ -354,7 +358,7 @@ namespace GarmeNo.Pages
             // UpdatePOItem is called with null before leaving, and only lines touched in this
             // session are passed to the summary page.
             await viewModel.UpdatePOItem(null);
-            var tempList = viewModel.PODetailList.Where(x => x.IsCurrentlyUpdate).ToList();
+            var tempList = viewModel.MainPODetailList.Where(x => x.IsCurrentlyUpdate).ToList();
             await Navigation.PushAsync(new FinishCountPage(new System.Collections.ObjectModel.ObservableCollection<PurchaseOrderLineItem>(tempList)));
         }
 
@@ -383,8 +387,7 @@ namespace GarmeNo.Pages
             if (double.TryParse(tempText, out num))
             {
                 num--;
-                // The count is clamped at zero. The delta below is still -1, so receivedQty
-                // decreases even when the entry was already zero or could not be parsed.
+                // The count is clamped at zero; the -1 below is sent only when the entry changed.
                 if (num < 0)
                 {
                     num = 0;
@@ -398,9 +401,12 @@ namespace GarmeNo.Pages
                 item.isItemReceived = false;
             }
             entry.Text = num.ToString();
-            item.remainingQty = -1;
-            item.receivedQty = item.receivedQty - 1;
-            await viewModel.UpdatePOItem(item);
+            if (entry.Text != tempText)
+            {
+                item.remainingQty = -1;
+                item.receivedQty = item.receivedQty - 1;
+                await viewModel.UpdatePOItem(item);
+            }
         }
 
         private async void OnPlusClicked(object sender, EventArgs args)
@@ -441,7 +447,7 @@ namespace GarmeNo.Pages
         {
         }
 
-        private async void txtCount_TextChanged(object sender, TextChangedEventArgs e)
+        private async void txtCount_TextChanged(object sender, FocusEventArgs e)
         {
             // On iOS the scanner row gets its height back whenever the text changes, mirroring the
             // unfocus handler.
@@ -484,7 +490,7 @@ namespace GarmeNo.Pages
             await viewModel.UpdatePOItem(item);
         }
 
-        private void UnFocused_Entry(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void UnFocused_Entry(object sender, FocusEventArgs e)
         {
             if (Device.RuntimePlatform == Device.iOS)
             {
@@ -492,7 +498,7 @@ namespace GarmeNo.Pages
             }
         }
 
-        private void Focused_Entry(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void Focused_Entry(object sender, FocusEventArgs e)
         {
             if (Device.RuntimePlatform == Device.iOS)
             {

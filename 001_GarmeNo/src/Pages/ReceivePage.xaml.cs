@@ -35,7 +35,7 @@ namespace GarmeNo.Pages
                 return;
             }
 
-            Navigation.PushModalAsync(new NavigationPage(new PODetailPage(selectedPOValues)) { BarBackgroundColor = Resources.Colors.BarBackgroundColor, BarTextColor=Color.White } );
+            Navigation.PushModalAsync(new NavigationPage(new PODetailPage(selectedPOValues)) { BarBackgroundColor = GarmeNo.Resources.Colors.BarBackgroundColor, BarTextColor=Color.White } );
         }
 
         void Button_Clicked(object sender, System.EventArgs e)

@@ -2,11 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GarmeNo.Services;
 using GarmeNo.ViewModels;
-using GarmeNo.ViewModels.Base;
-using GarmeNo.Data;
-using GarmeNo.Models.Base;
 using GarmeNo.Models;
-using GarmeNo.Controls;
 using FFImageLoading.Svg.Forms;
 
 namespace GarmeNo.Pages

@@ -3,14 +3,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GarmeNo.ViewModels;
 using Xamarin.Essentials;
-using GarmeNo.Abstraction;
 using GarmeNo.Resources;
 using GarmeNo.Helpers;
 using GarmeNo.DataAccess;
 using System.Net.Http;
 using Plugin.Settings.Abstractions;
 using GarmeNo.Services;
-using GarmeNo.Models.Enums;
 
 namespace GarmeNo.Pages
 {

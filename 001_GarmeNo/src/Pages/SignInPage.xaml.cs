@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using GarmeNo.Resources;
 using GarmeNo.Helpers;
 
-using GarmeNo.Models.SharedPreference;
 using System.Net.Http;
 using Newtonsoft.Json;
 using GarmeNo.Models;

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using GarmeNo.Models.Auth;
 using GarmeNo.Resources;
 using GarmeNo.ViewModels;
 using GarmeNo.Models.Stock;

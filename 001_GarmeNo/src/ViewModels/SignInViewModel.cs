@@ -20,7 +20,6 @@ using GarmeNo.DataAccess;
 using GarmeNo.Services.Subscription;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Plugin.DeviceInfo;
 
 namespace GarmeNo.ViewModels
 {
@@ -97,35 +96,8 @@ namespace GarmeNo.ViewModels
             {
 
 
-                // Prefix checks ignore case and pick both the environment number and the server
-                // for the login request. Any address that matches none of the prefixes uses
-                // environment 0.
-                if (StoreWebAddress.StartsWith("StoreTest", StringComparison.OrdinalIgnoreCase))
-				{
-                   Settings.AppEnvironment = 1;
+                SelectServer(StoreWebAddress);
 
-                    Settings.ServerUrl = "https://get.storefront.example";
-
-                }
-                else if (StoreWebAddress.StartsWith("StoreStagingTest", StringComparison.OrdinalIgnoreCase))
-                {
-                    Settings.AppEnvironment = 2;
-                    Settings.ServerUrl = "https://my.staging.example:82/";
-                }
-                else if (StoreWebAddress.StartsWith("StoreLocalTest", StringComparison.OrdinalIgnoreCase))
-                {
-                    Settings.AppEnvironment = 3;
-                    Settings.ServerUrl = "http://192.168.1.19/";
-                }
-                else
-                {
-                    Settings.AppEnvironment = 0;
-                    Settings.ServerUrl = "https://ipadv31.storefront.example";
-
-                }
-				
-                
-                
                 var prodService = new AccountRepository();
                 Response = await prodService.Login(Login);
                 if (Response != null)
@@ -235,6 +207,40 @@ namespace GarmeNo.ViewModels
 
         }
    
+        /// <summary>
+        /// Chooses the server and environment for a store name; sign-in and the password reset
+        /// both send to the server it picks.
+        /// </summary>
+        public static void SelectServer(string storeName)
+        {
+            // Prefix checks ignore case and pick both the environment number and the server
+            // for the login request. Any address that matches none of the prefixes uses
+            // environment 0.
+            if (storeName.StartsWith("StoreTest", StringComparison.OrdinalIgnoreCase))
+            {
+                Settings.AppEnvironment = 1;
+
+                Settings.ServerUrl = "https://get.storefront.example";
+
+            }
+            else if (storeName.StartsWith("StoreStagingTest", StringComparison.OrdinalIgnoreCase))
+            {
+                Settings.AppEnvironment = 2;
+                Settings.ServerUrl = "https://my.staging.example:82/";
+            }
+            else if (storeName.StartsWith("StoreLocalTest", StringComparison.OrdinalIgnoreCase))
+            {
+                Settings.AppEnvironment = 3;
+                Settings.ServerUrl = "http://192.168.1.19/";
+            }
+            else
+            {
+                Settings.AppEnvironment = 0;
+                Settings.ServerUrl = "https://ipadv31.storefront.example";
+
+            }
+        }
+
         static async Task GetOutlet()
         {
             var Service = new StockService();

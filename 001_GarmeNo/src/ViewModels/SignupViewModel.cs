@@ -4,7 +4,6 @@ using GarmeNo.Models.Common;
 using GarmeNo.Models.Outlet;
 using GarmeNo.Servicies;
 using GarmeNo.Servicies.CommonLookup;
-using Plugin.DeviceInfo;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

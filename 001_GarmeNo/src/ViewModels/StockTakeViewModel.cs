@@ -11,12 +11,10 @@ using GarmeNo.Models;
 using GarmeNo.Models.Common;
 using GarmeNo.Models.Outlet;
 using GarmeNo.Models.Stock;
-using GarmeNo.Models.User;
 using GarmeNo.Resources;
 using GarmeNo.Services.Outlet;
 using GarmeNo.Servicies;
 using GarmeNo.Servicies.Stock;
-using GarmeNo.Servicies.Store;
 using GarmeNo.Pages;
 using Xamarin.Forms;
 

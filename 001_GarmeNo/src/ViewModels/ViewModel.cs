@@ -52,7 +52,7 @@ namespace GarmeNo.ViewModels
 			readonly bool _showProgressView;
 			readonly object _sync = new object();
 
-			public Busy(ViewModel viewModel, bool showProgressView, string displayMessage = null)
+			public Busy(ViewModel viewModel, bool showProgressView = false, string displayMessage = null)
 			{
 				try
 				{

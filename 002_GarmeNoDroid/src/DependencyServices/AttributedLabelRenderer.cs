@@ -8,6 +8,7 @@ using GarmeNo.UserControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(GarmeNo.UserControls.AttributedLabel), typeof(GarmeNo.Droid.DependencyServices.AttributedLabelRenderer))]
 namespace GarmeNo.Droid.DependencyServices
 {
     /// <summary>

@@ -1,0 +1,4 @@
+namespace GarmeNo.Interfaces
+{
+    public delegate void DismissSharedDelegate();
+}

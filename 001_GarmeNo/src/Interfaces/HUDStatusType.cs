@@ -1,0 +1,10 @@
+namespace GarmeNo.Interfaces
+{
+    public enum HUDStatusType
+    {
+        Blank,
+        Success,
+        Error,
+        Info
+    }
+}

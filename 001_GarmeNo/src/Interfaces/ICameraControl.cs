@@ -1,0 +1,7 @@
+namespace GarmeNo.Interfaces
+{
+    public interface ICameraControl
+    {
+        void setLightCamera(bool isOn);
+    }
+}

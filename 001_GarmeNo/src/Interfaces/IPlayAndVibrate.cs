@@ -1,0 +1,7 @@
+namespace GarmeNo.Interfaces
+{
+    public interface IPlayAndVibrate
+    {
+        void PlayBeepAndVibrate();
+    }
+}

@@ -1,0 +1,7 @@
+namespace GarmeNo.Models.Common
+{
+    public class RquestModelForGetById
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace GarmeNo.Models
+{
+    public class OpenRegisterInput
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace GarmeNo.Models.Outlet
+{
+    public class OutletRoot
+    {
+        public OutletResult result { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace GarmeNo.Models.Product
+{
+    public class ProductNewDto
+    {
+        [PrimaryKey]
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+using GarmeNo.ViewModels;
+
+namespace GarmeNo.Pages
+{
+    public class FilterPageXaml : BaseContentPage<FilterViewModel>
+    {
+    }
+}

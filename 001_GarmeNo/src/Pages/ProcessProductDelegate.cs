@@ -1,0 +1,6 @@
+using GarmeNo.Models.Product;
+
+namespace GarmeNo.Pages
+{
+    public delegate void ProcessProductDelegate(ProductStockDto product);
+}
