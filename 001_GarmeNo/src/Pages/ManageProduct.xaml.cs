@@ -244,7 +244,7 @@ namespace GarmeNo.Pages
                             product.IsCurrentlyUpdate = true;
                             // On the uncounted tab a scanned item disappears from the visible list
                             // because it now belongs to the counted tab; on the counted tab its
-                            // row is replaced in place so the new count shows.
+                            // row is replaced in place, or put at the top when not listed.
                             if (!IsAllCounted)
                             {
                                 viewModel.ProductList.Remove(viewModel.ProductList.FirstOrDefault(x => x.Barcode == product.Barcode));
@@ -252,7 +252,10 @@ namespace GarmeNo.Pages
                             else
                             {
                                 var getIndex = viewModel.ProductList.IndexOf(viewModel.ProductList.FirstOrDefault(x => x.Barcode == product.Barcode));
-                                viewModel.ProductList[getIndex] = product;
+                                if (getIndex < 0)
+                                    viewModel.ProductList.Insert(0, product);
+                                else
+                                    viewModel.ProductList[getIndex] = product;
                             }
                             await proStockDatabase.SaveItemAsync(product);
                         }
@@ -309,7 +312,10 @@ namespace GarmeNo.Pages
                                 else
                                 {
                                     var getIndex = viewModel.ProductList.IndexOf(viewModel.ProductList.FirstOrDefault(x => x.Barcode == product.Barcode));
-                                    viewModel.ProductList[getIndex] = product;
+                                    if (getIndex < 0)
+                                        viewModel.ProductList.Insert(0, product);
+                                    else
+                                        viewModel.ProductList[getIndex] = product;
                                 }
 
                                 await proStockDatabase.SaveItemAsync(product);
