@@ -28,7 +28,10 @@ namespace GarmeNo.Host
         {
             var items = new List<Item>();
             foreach (var toolbarItem in page.ToolbarItems)
-                items.Add(new Item { Element = toolbarItem, Text = toolbarItem.Text, Display = $"[toolbar {toolbarItem.Text}]" });
+            {
+                var name = string.IsNullOrEmpty(toolbarItem.Text) ? SourceName(toolbarItem.IconImageSource) : toolbarItem.Text;
+                items.Add(new Item { Element = toolbarItem, Text = name, Display = $"[toolbar {name}]" });
+            }
             Walk(page, items, null, 0);
             return items;
         }
@@ -51,6 +54,9 @@ namespace GarmeNo.Host
                     return;
                 case Button button:
                     var name = string.IsNullOrEmpty(button.Text) ? SourceName(button.ImageSource) : button.Text;
+                    // A bare transparent button laid over an icon (the search buttons) is seen as the icon.
+                    if (string.IsNullOrWhiteSpace(name) && button.Parent is Layout<View> layout && layout.Children.IndexOf(button) is int at && at > 0)
+                        name = SourceName((layout.Children[at - 1] as Image)?.Source ?? (layout.Children[at - 1] as FFImageLoading.Forms.CachedImage)?.Source);
                     Add(name, $"[button {name}{(button.IsEnabled ? "" : " (disabled)")}]");
                     return;
                 case Entry entry:

@@ -44,12 +44,23 @@ namespace GarmeNo.Host
                 {
                     Modals.Clear();
                     Enable(app.MainPage);
-                    app.MainPage.SendAppearing();
+                    Appear(app.MainPage);
                 }
             };
             app.SendStart();
             Enable(app.MainPage);
-            app.MainPage.SendAppearing();
+            Appear(app.MainPage);
+        }
+
+        // A master-detail page's renderer shows both of its pages with it.
+        static void Appear(Page page)
+        {
+            page.SendAppearing();
+            if (page is MasterDetailPage masterDetail)
+            {
+                masterDetail.Master.SendAppearing();
+                masterDetail.Detail.SendAppearing();
+            }
         }
 
         // The page on top: the last modal, else the main page.
