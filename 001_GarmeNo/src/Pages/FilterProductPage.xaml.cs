@@ -52,14 +52,12 @@ namespace GarmeNo.Pages
 
                 if (item.IsVisible)
                 {
-                    // Adding does not check for an existing entry, so a duplicate can appear if
-                    // the item was already in the list.
                     inventoryList.Add(item);
                 }
                 else
                 {
-                    if (inventoryList.Contains(item))
-                        inventoryList.Remove(item);
+                    // A new search gives new instances, so the product is found by its value.
+                    inventoryList.Remove(inventoryList.FirstOrDefault(x => x.Value == item.Value));
                 }
 
             };
