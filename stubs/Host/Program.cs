@@ -44,8 +44,6 @@ namespace GarmeNo.Host
   open PAGE              start the app on a page that no tab opens (MainPage, MasterNavPage,
                          RegisterVendPage, ProductsPage), as a launcher would
   menu                   show or hide the menu of a master-detail page
-  outlets                store the server's outlets as sign-in does once the subscription check
-                         passes (SignInViewModel.GetOutlet); the check itself stays in force
   help                   this list";
 
         static bool screenPrinted;
@@ -138,7 +136,7 @@ namespace GarmeNo.Host
         {
             var parts = line.Split(' ', 2);
             var arg = parts.Length > 1 ? parts[1].Trim() : "";
-            if (arg.Length == 0 && !new[] { "show", "help", "back", "toggle", "refresh", "menu", "outlets" }.Contains(parts[0].ToLowerInvariant()))
+            if (arg.Length == 0 && !new[] { "show", "help", "back", "toggle", "refresh", "menu" }.Contains(parts[0].ToLowerInvariant()))
                 throw new CommandError($"\"{parts[0]}\" needs an argument (try help)");
             switch (parts[0].ToLowerInvariant())
             {
@@ -198,9 +196,6 @@ namespace GarmeNo.Host
                 case "menu":
                     var masterDetail = Platform.Top as MasterDetailPage ?? throw new CommandError("no menu on this page");
                     masterDetail.IsPresented = !masterDetail.IsPresented;
-                    return true;
-                case "outlets":
-                    _ = (System.Threading.Tasks.Task)typeof(GarmeNo.ViewModels.SignInViewModel).GetMethod("GetOutlet", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
                     return true;
                 default:
                     throw new CommandError($"unknown command \"{parts[0]}\" (try help)");

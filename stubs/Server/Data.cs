@@ -69,7 +69,6 @@ namespace GarmeNo.Server
     {
         public int Id { get; set; }
         public string TenancyName { get; set; }
-        public DateTime? SubscriptionEndDateUtc { get; set; }
         public int EditionId { get; set; }
         public string EditionName { get; set; }
     }

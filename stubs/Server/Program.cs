@@ -2,7 +2,7 @@
 // A small local server: it answers the paths the app calls (GAPS.md §9), in the app's JSON shapes,
 // from in-memory state loaded at start from data.json. The app reaches it as its HTTP proxy, so
 // request lines arrive in absolute form; Kestrel routes them on their path and the host is ignored.
-// Listens on http://127.0.0.1:5080 unless --urls says otherwise; --data names another data file.
+// Listens on http://127.0.0.1:5080 unless --urls says otherwise.
 using System.Globalization;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -16,7 +16,7 @@ if (string.IsNullOrEmpty(builder.Configuration["urls"]))
     builder.WebHost.UseUrls("http://127.0.0.1:5080");
 }
 
-var dataPath = builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data.json");
+var dataPath = Path.Combine(AppContext.BaseDirectory, "data.json");
 if (!File.Exists(dataPath))
 {
     dataPath = Path.Combine(builder.Environment.ContentRootPath, "data.json");
@@ -121,11 +121,11 @@ app.MapPost("/api/services/app/user/GetUserByUserNameOrEmail", (HttpContext ctx)
     });
 });
 
-// E3: the store's subscription exactly as data.json has it (its end date has passed).
+// E3: the store's subscription, always one that has ended (yesterday); no data or option changes it.
 app.MapPost("/api/services/app/edition/GetAccountDetail", () => Ok(new
 {
     tenantId = shop.Tenant.Id,
-    subscriptionEndDateUtc = shop.Tenant.SubscriptionEndDateUtc,
+    subscriptionEndDateUtc = DateTime.UtcNow.Date.AddDays(-1),
     edition = new { tenantId = shop.Tenant.Id, id = shop.Tenant.EditionId, displayName = shop.Tenant.EditionName }
 }));
 

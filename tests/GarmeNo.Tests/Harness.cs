@@ -19,6 +19,20 @@ public sealed class Home : IDisposable
 
     string SettingsFile => System.IO.Path.Combine(Path, ".local/share/Settings.json");
 
+    /// <summary>
+    /// Begins behind the subscription check, as the test's own call: stores the server's outlets
+    /// in the app's database as the rows a passed sign-in's GetOutlet stores.
+    /// </summary>
+    public Home WithOutlets()
+    {
+        using var db = new SQLite.SQLiteConnection(System.IO.Path.Combine(Path, ".local/share/StoreSQLite.db3"));
+        db.Execute("CREATE TABLE IF NOT EXISTS OutletDto (Value integer primary key not null, DisplayText varchar, IsSelected integer not null)");
+        foreach (var outlet in Server.Post("/api/services/app/outlet/GetOutletsForCombobox").GetProperty("items").EnumerateArray())
+            db.Execute("INSERT OR REPLACE INTO OutletDto (Value, DisplayText, IsSelected) VALUES (?, ?, ?)",
+                outlet.GetProperty("value").GetInt32(), outlet.GetProperty("displayText").GetString(), outlet.GetProperty("isSelected").GetBoolean());
+        return this;
+    }
+
     /// <summary>Starts the app once, types the commands, returns what it printed.</summary>
     public string Run(params string[] commands) => Host.Run(Path, commands).Out;
 

@@ -93,7 +93,7 @@ public class JobTests
     {
         using var home = Host.SignedIn();
         var reference = Host.Unique("Test count ");
-        var output = home.Run("outlets", "tap +", "type Reference = " + reference, "tap Full", "tap Start",
+        var output = home.WithOutlets().Run("tap +", "type Reference = " + reference, "tap Full", "tap Start",
             "scan 2001234500012", "scan 2001234500128");
 
         var opened = output.After("tap Start");
@@ -135,7 +135,7 @@ public class JobTests
     {
         using var home = Host.SignedIn();
         var code = Host.Unique("77");
-        var output = home.Run("outlets", "tab Products", "pick Outlet = Harbour Mall",
+        var output = home.WithOutlets().Run("tab Products", "pick Outlet = Harbour Mall",
             "type Barcode = " + code, "type SKU = SKU-" + code, "type Product Name = Test product " + code, "tap Done");
 
         Assert.Contains("ALERT: Product created |", output.After("tap Done"));
@@ -150,7 +150,7 @@ public class JobTests
     {
         using var home = Host.SignedIn();
         var code = Host.Unique("Duplicate ");
-        var output = home.Run("outlets", "tab Products",
+        var output = home.WithOutlets().Run("tab Products",
             "type Barcode = 2001234500012", "type SKU = SKU-" + code, "type Product Name = " + code, "tap Done");
 
         Assert.Contains("ALERT: Error | Barcode 2001234500012 is already in use |", output.After("tap Done"));
