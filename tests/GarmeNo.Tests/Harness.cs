@@ -135,6 +135,24 @@ public static class Server
         return json.GetProperty("result");
     }
 
+    /// <summary>
+    /// A partial stock take at Main Street with <paramref name="counted"/> counted lines and then
+    /// <paramref name="uncounted"/> uncounted ones, made through the product and stock-take
+    /// endpoints; gives its reference and the barcodes of its products, in name order.
+    /// </summary>
+    public static (string Ref, string[] Barcodes) LargeTake(int counted, int uncounted)
+    {
+        var name = Host.Unique("Bulk ");
+        var barcodes = Enumerable.Range(0, counted + uncounted).Select(i => $"{name}-{i:D3}").ToArray();
+        var ids = barcodes.Select(code => Post("/api/services/app/purchaseOrder/CreatePOProduct",
+            new { productName = code, barCode = code, outletId = 2, onHandstock = 1 }).GetProperty("id").GetInt32()).ToArray();
+        var take = Post("/api/services/app/stockTake/CreateStockTake", new { outletId = 1, refName = name, isFullCount = false, productIds = ids });
+        var lines = Post($"/api/services/app/stockTake/GetStockTakeDetails?stockTakeId={take.GetProperty("id")}", new { }).GetProperty("items");
+        foreach (var line in lines.EnumerateArray().Take(counted))
+            Post("/api/services/app/stockTake/UpdateStockTakeDetail", new { id = line.GetProperty("id").GetInt32(), actualCounted = "1", recorded = 0 });
+        return (name, barcodes);
+    }
+
     public static double ReceivedQty(int orderId, int lineId) =>
         Post("/api/services/app/purchaseOrder/GetDetail", new { id = orderId }).GetProperty("purchaseOrderLineItems")
             .EnumerateArray().Single(l => l.GetProperty("id").GetInt32() == lineId).GetProperty("receivedQty").GetDouble();

@@ -1,4 +1,5 @@
 // The app's own rules that the jobs rest on and that the job tests do not pin already.
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace GarmeNo.Tests;
@@ -19,6 +20,63 @@ public class RuleTests
         var counts = output.After("open MainPage");
         Assert.Contains("row 1: ", counts);
         Assert.DoesNotContain("row 2: ", counts);
+    }
+
+    [Fact]
+    public void SignedOutCount_RemovedCountTakesItsLinesAndNewCountsTakeNewIds()
+    {
+        using var home = new Home();
+        var output = home.Run("tap Start a new count", "scan 2001234500074", "tap All Counted", "delete 1", "tap Close",
+            "tap Start a new count", "scan 2001234500074", "tap Close", "tap +", "scan 2001234500081", "tap Close",
+            "row 1", "tap All Counted", "delete 1", "tap Close", "tap +");
+
+        Assert.Contains("(list: no rows)", output.After("tap Start a new count", 2)); // id 1 again, none of the removed lines
+        var opened = output.After("tap +", 2);
+        Assert.Contains("== ManageProduct ==", opened);
+        Assert.Contains("(list: no rows)", opened);
+    }
+
+    [Fact]
+    public void StockTakeOnline_MinusRightAfterAScanIsSent()
+    {
+        using var home = Host.SignedIn();
+        var output = home.Run("row Weekly count Main Street", "tap All Counted", "row 1", "rowtap 1 +", "scan 2001234500012", "rowtap 1 -");
+
+        var shown = Regex.Match(output.After("rowtap 1 -"), @"row 1: > \| Cotton T-Shirt White M \| (\d+) \|").Groups[1].Value;
+        var line = Server.Post("/api/services/app/stockTake/GetStockTakeDetails?stockTakeId=2", new { filter = "2001234500012" }).GetProperty("items")[0];
+        Assert.Equal(double.Parse(shown), line.GetProperty("actualCounted").GetDouble());
+    }
+
+    [Fact]
+    public void StockTakeOnline_CountedTabReachesLinesPastTheFirstPage()
+    {
+        var (reference, _) = Server.LargeTake(150, 10);
+        using var home = Host.SignedIn();
+        var counted = home.Run("row " + reference, "tap All Counted").After("tap All Counted");
+
+        Assert.Contains("row 150: > |", counted);
+        Assert.DoesNotContain("row 151: ", counted);
+    }
+
+    [Fact]
+    public void StockTakeOnline_LineFoundOnlyByTheServerIsKeptAndFinished()
+    {
+        var (reference, barcodes) = Server.LargeTake(0, 210); // the uncounted tab loads two pages of 100
+        using var home = Host.SignedIn();
+        var output = home.Run("row " + reference, "scan " + barcodes[^1], "tap Finish");
+
+        Assert.Contains("BEEP", output.After("scan"));
+        Assert.Contains("1 items counted", output.After("tap Finish"));
+    }
+
+    [Fact]
+    public void Receive_MinusAtZeroIsNotReceived()
+    {
+        using var home = Host.SignedIn();
+        var output = home.Run("tab Receive", "row PO-0002", "row 3", "rowtap 3 -", "tap Finish");
+
+        Assert.Contains("row 3: > | Denim Jacket M | 0 | Quantity", output.After("rowtap 3 -"));
+        Assert.Contains("0 items counted", output.After("tap Finish"));
     }
 
     [Fact]

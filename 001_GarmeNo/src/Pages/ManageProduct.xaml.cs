@@ -217,12 +217,11 @@ namespace GarmeNo.Pages
                     if (!viewModel.IsAuthenticated)
                     {
                         var getAllList = await scanDatabase.GetItemsAsync();
-                        // The new Id is the local row count plus one, so with 12 stored rows the
-                        // next unknown barcode gets Id 13; it only stays unique while rows are not
-                        // deleted from the table.
+                        // The new Id is one more than the highest stored Id, so it stays unique
+                        // when the lines of a removed count are deleted.
                         var newOne = new ProductStockDto
                         {
-                            Id = getAllList.Count + 1,
+                            Id = getAllList.Select(x => x.Id).DefaultIfEmpty().Max() + 1,
                             StockTakeId = viewModel.SelectedStockTakeId,
                             ActualCounted = 1,
                             Iscounted = true,
@@ -319,6 +318,9 @@ namespace GarmeNo.Pages
                                 }
 
                                 await proStockDatabase.SaveItemAsync(product);
+                                // The count sent below becomes the last one sent, as in UpdateItem.
+                                Id = product.Id;
+                                Count = product.ActualCounted;
                             }
                             else
                             {
@@ -399,7 +401,7 @@ namespace GarmeNo.Pages
                 {
                     // When signed out and the visible list is empty, the counted items for this
                     // stock take are reloaded, and if there are still none the empty local stock
-                    // take record is removed before closing.
+                    // take record is removed with its lines before closing.
                     if (viewModel.ProductList.Count <= 0)
                     {
                         if (!IsAllCounted)
@@ -412,6 +414,7 @@ namespace GarmeNo.Pages
                         {
                             var m = await stockDatabase.GetItemAsync(viewModel.SelectedStockTakeId);
                             await stockDatabase.DeleteItemAsync(m);
+                            await proStockDatabase.ClearAsync(viewModel.SelectedStockTakeId);
                         }
                     }
                 }

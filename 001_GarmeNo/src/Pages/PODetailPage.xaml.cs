@@ -376,8 +376,6 @@ namespace GarmeNo.Pages
         {
             var button = (Button)sender;
             var item = (PurchaseOrderLineItem)button.BindingContext;
-            item.isItemReceived = true;
-            item.IsCurrentlyUpdate = true;
             // The quantity Entry is taken as the third child of the button's StackLayout, so
             // reordering that layout in XAML breaks these handlers. Its Placeholder holds the
             // maximum quantity.
@@ -394,13 +392,19 @@ namespace GarmeNo.Pages
                 }
                 entry.Text = num.ToString();
             }
+            entry.Text = num.ToString();
+            // The line is marked received and updated only when its quantity changed.
+            if (entry.Text != tempText)
+            {
+                item.isItemReceived = true;
+                item.IsCurrentlyUpdate = true;
+            }
             // Reaching zero returns the line to uncounted, mirroring the collapse logic in the tap
             // handler.
             if ((int)num == 0)
             {
                 item.isItemReceived = false;
             }
-            entry.Text = num.ToString();
             if (entry.Text != tempText)
             {
                 item.remainingQty = -1;

@@ -130,6 +130,7 @@ namespace GarmeNo.ViewModels
         }
         public int TotalRecord { get; set; }
         public int Skipcount { get; set; }
+        public int CountedSkipcount { get; set; }
         public string key { get; set; }
         public string FilterText
         {
@@ -327,7 +328,7 @@ namespace GarmeNo.ViewModels
             {
                 using (new Busy(this))
                 {
-                    await GetMoreStockTakesByPaging(null, null);
+                    await GetMoreStockTakesByPaging(null, null, false, ManageProductPage.IsAllCounted);
                 }
             }
             catch (Exception)
@@ -337,9 +338,9 @@ namespace GarmeNo.ViewModels
         }
         /// <summary>
         /// Called with a first-page response and the items gathered so far; with null arguments it
-        /// only fetches the next page using the stored TotalRecord and Skipcount. isFirstCall
-        /// clears the cached items for this stock count before saving, and isContedlist picks which
-        /// "more data" flag is set.
+        /// only fetches the next page using the stored TotalRecord and the tab's offset. isFirstCall
+        /// clears the cached items for this stock count before saving, and isContedlist picks the
+        /// tab: its lines, its offset, its "more data" flag and the rows shown after saving.
         /// </summary>
         private async System.Threading.Tasks.Task GetMoreStockTakesByPaging(ListResponseModel<ProductStockDto> productResponse, ObservableCollection<ProductStockDto> totalProductList, bool isFirstCall = false,bool isContedlist = false)
         {
@@ -358,7 +359,7 @@ namespace GarmeNo.ViewModels
                     // gathered items are saved and no further page is fetched.
                     if (TotalRecord <= maxResultCount)
                     {
-                        await SaveInLocalDatabase(isFirstCall, totalProductList);
+                        await SaveInLocalDatabase(isFirstCall, totalProductList, isContedlist);
                         return;
                     }
                     else
@@ -396,20 +397,21 @@ namespace GarmeNo.ViewModels
                         IsMoreDataAvailable = true;
                     }
 
-                // Skipcount is never reset here, so each call moves the offset another 100 from
-                // its previous value: 100, 200 and so on.
-                Skipcount = Skipcount + maxResultCount;
+                // Each tab pages on its own offset (Skipcount for uncounted, CountedSkipcount for
+                // counted), so each call moves that tab's offset another 100: 100, 200 and so on.
+                if (isContedlist)
+                    CountedSkipcount = CountedSkipcount + maxResultCount;
+                else
+                    Skipcount = Skipcount + maxResultCount;
 
                 PagedSortedAndFilteredInputDto productFilter = new PagedSortedAndFilteredInputDto
                 {
                     filter = "",
                     sorting = "productName asc",
-                    skipCount = this.Skipcount,
+                    skipCount = isContedlist ? this.CountedSkipcount : this.Skipcount,
                     maxResultCount = maxResultCount
                 };
-                // Later pages are always requested with the uncounted flag (false), whichever list
-                // isContedlist names.
-                productResponse = await stockServices.GetStockTakesPage(productFilter, this.SelectedStockTakeId, false);
+                productResponse = await stockServices.GetStockTakesPage(productFilter, this.SelectedStockTakeId, isContedlist);
                 if (productResponse != null)
                 {
                     foreach (var item in productResponse.result.items)
@@ -418,7 +420,7 @@ namespace GarmeNo.ViewModels
                     }
                 }
                
-            await SaveInLocalDatabase(isFirstCall, totalProductList);
+            await SaveInLocalDatabase(isFirstCall, totalProductList, isContedlist);
 
             }
             catch (Exception)
@@ -432,7 +434,7 @@ namespace GarmeNo.ViewModels
         /// before saving, so a first load replaces the cache instead of adding to it. The list is
         /// then read back from the database, so it also shows items that were already cached.
         /// </summary>
-        private async Task SaveInLocalDatabase(bool isFirstCall, ObservableCollection<ProductStockDto> totalProductList)
+        private async Task SaveInLocalDatabase(bool isFirstCall, ObservableCollection<ProductStockDto> totalProductList, bool isContedlist)
         {
             //Save data in local start
             if (isFirstCall)
@@ -440,7 +442,7 @@ namespace GarmeNo.ViewModels
                 await proStockDatabase.ClearAsync(this.SelectedStockTakeId);
             }
             await proStockDatabase.SaveItemListAsync(new ObservableCollection<Models.Product.ProductStockDto>(totalProductList));
-            var items = await proStockDatabase.GetItemsWithIsCounted(0, this.SelectedStockTakeId);
+            var items = await proStockDatabase.GetItemsWithIsCounted(isContedlist ? 1 : 0, this.SelectedStockTakeId);
 
             items = items.OrderBy(x => x.ProductName).ToList();
             // ProductList is a sorted copy of items, while MainproductList holds the unsorted list

@@ -383,9 +383,8 @@ namespace GarmeNo.ViewModels
                     StockTakeDto stockTake = new StockTakeDto();
                     var result = await stockDatabase.GetItemsAsync();
 
-                    // Id is the current row count plus one, e.g. 3 rows gives id 4; if a row was
-                    // removed, this can repeat an existing id.
-                    stockTake.Id = result.Count() + 1;
+                    // Id is one more than the highest stored id (1 when there is none).
+                    stockTake.Id = result.Select(x => x.Id).DefaultIfEmpty().Max() + 1;
                     stockTake.OutletName = "";
                     stockTake.RefName = DateTime.Now.ToString();
                     stockTake.CreationTime = DateTime.Now.ToUniversalTime();
@@ -448,7 +447,7 @@ namespace GarmeNo.ViewModels
                 {
                     StockTakeDto stockTake = new StockTakeDto();
                     var result = await stockDatabase.GetItemsAsync();
-                    stockTake.Id = result.Count() + 1;
+                    stockTake.Id = result.Select(x => x.Id).DefaultIfEmpty().Max() + 1;
                     stockTake.CreationTime = DateTime.Now.ToUniversalTime();
                     stockTake.OutletName = "";
                     stockTake.RefName = stockTake.Id.ToString();

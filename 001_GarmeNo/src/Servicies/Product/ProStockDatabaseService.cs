@@ -43,10 +43,10 @@ namespace GarmeNo.Servicies.Product
         public Task<int> SaveItemAsync(ProductStockDto item)
         {
             // An Id of 0 marks a line not yet stored, so it is inserted. Any other Id updates the
-            // existing row.
+            // existing row, or inserts it when it is not stored yet (a line found on the server).
             if (item.Id != 0)
             {
-                return database.UpdateAsync(item);
+                return database.InsertOrReplaceAsync(item);
             }
             else
             {
