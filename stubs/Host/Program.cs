@@ -1,9 +1,8 @@
 // The Android host's part on this machine (stands in for MainActivity and Xamarin.Forms' Android
 // platform): prepares what Forms.Init and the phone would (platform services, the app's folders,
 // the proxy to the local server), starts `new GarmeNo.App()` and prints what is on screen. Then it
-// runs commands, one a line, from stdin or from `--script FILE` (the list is Help, just below);
-// with neither it ends there. `--trace` also prints each page's Appearing and Disappearing.
-// Each command prints "> command", what the app did (ALERT, ACTIONSHEET, HUD, BEEP, SHARE, TORCH,
+// runs commands, one a line, from stdin (the list is Help, just below); without them it ends there.
+// Each command prints "> command", what the app did (ALERT, ACTIONSHEET, HUD, BEEP, SHARE,
 // CRASH lines) and the screen again; "error: ..." means the command could not be carried out.
 // Exit code 0, or 1 when the app crashes (an exception the app throws on the main loop).
 using System;
@@ -51,7 +50,7 @@ namespace GarmeNo.Host
         static readonly BindablePropertyKey isFocusedKey = (BindablePropertyKey)typeof(VisualElement)
             .GetField("IsFocusedPropertyKey", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
 
-        static int Main(string[] args)
+        static int Main()
         {
             var loop = MainLoop.Instance;
             loop.Attach();
@@ -67,18 +66,11 @@ namespace GarmeNo.Host
             var server = Environment.GetEnvironmentVariable("GARMENO_SERVER");
             HttpClient.DefaultProxy = new WebProxy(string.IsNullOrWhiteSpace(server) ? "http://127.0.0.1:5080" : server) { BypassProxyOnLocal = false };
 
-            var script = Array.IndexOf(args, "--script");
-            var input = script >= 0 && script + 1 < args.Length ? new StreamReader(args[script + 1]) : Console.IsInputRedirected ? Console.In : null;
+            var input = Console.IsInputRedirected ? Console.In : null;
             try
             {
                 Platform.Init();
-                var app = new GarmeNo.App();
-                if (args.Contains("--trace"))
-                {
-                    app.PageAppearing += (s, page) => Console.WriteLine("APPEARING: " + page.GetType().Name);
-                    app.PageDisappearing += (s, page) => Console.WriteLine("DISAPPEARING: " + page.GetType().Name);
-                }
-                Platform.Load(app);
+                Platform.Load(new GarmeNo.App());
             }
             catch (Exception ex)
             {
@@ -221,11 +213,16 @@ namespace GarmeNo.Host
 
         // The first item whose own text is TEXT (an image also by its file name without extension);
         // failing that, the first whose text contains it.
-        static Item Find(List<Item> items, string text) =>
-            items.FirstOrDefault(i => Same(i.Text, text))
-            ?? items.FirstOrDefault(i => i.Display.StartsWith("[tap image") && Same(Path.GetFileNameWithoutExtension(i.Text), text))
-            ?? items.FirstOrDefault(i => !string.IsNullOrEmpty(i.Text) && i.Text.Contains(text, StringComparison.OrdinalIgnoreCase))
-            ?? throw new CommandError($"nothing visible with the text \"{text}\"");
+        static Item Find(List<Item> items, string text)
+        {
+            // Where a Button and another item answer to the same text or name, the Button takes
+            // the tap, as the finger hits a Button laid over an image on the phone.
+            items = items.OrderBy(i => i.Element is Button ? 0 : 1).ToList();
+            return items.FirstOrDefault(i => Same(i.Text, text))
+                ?? items.FirstOrDefault(i => i.Display.StartsWith("[tap image") && Same(Path.GetFileNameWithoutExtension(i.Text), text))
+                ?? items.FirstOrDefault(i => !string.IsNullOrEmpty(i.Text) && i.Text.Contains(text, StringComparison.OrdinalIgnoreCase))
+                ?? throw new CommandError($"nothing visible with the text \"{text}\"");
+        }
 
         static void Tap(Item item)
         {

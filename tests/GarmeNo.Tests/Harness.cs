@@ -97,7 +97,7 @@ public static class Host
 
     public static string[] SignIn(string user = "admin@localtestshop.example", string password = "123qwe") =>
     [
-        "tap Sign in to Hike", "type Store Name = StoreLocalTestShop", "tap Next",
+        "tap Sign in", "type Store Name = StoreLocalTestShop", "tap Next",
         "type Email or Username = " + user, "type Password = " + password, "tap Login",
     ];
 

@@ -73,9 +73,9 @@ public class RuleTests
     public void Receive_MinusAtZeroIsNotReceived()
     {
         using var home = Host.SignedIn();
-        var output = home.Run("tab Receive", "row PO-0002", "row 3", "rowtap 3 -", "tap Finish");
+        var output = home.Run("tab Receive", "row PO-0002", "type Search... = jacket", "tap search.svg", "row 1", "rowtap 1 -", "tap Finish");
 
-        Assert.Contains("row 3: > | Denim Jacket M | 0 | Quantity", output.After("rowtap 3 -"));
+        Assert.Contains("row 1: > | Denim Jacket M | 0 | Quantity", output.After("rowtap 1 -"));
         Assert.Contains("0 items counted", output.After("tap Finish"));
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Threading.Tasks;
 using GarmeNo.Models;
 using Newtonsoft.Json;
@@ -20,18 +19,11 @@ namespace GarmeNo.Helpers
         }
 
         /// <summary>
-        /// Logs an exception; never throws.
+        /// Logs an exception.
         /// </summary>
         public static void Track(this Exception ex)
         {
-            try
-            {
-                Debug.WriteLine(ex);
-                Console.Error.WriteLine(ex);
-            }
-            catch
-            {
-            }
+            Console.Error.WriteLine(ex);
         }
 
         /// <summary>

@@ -30,13 +30,7 @@ namespace GarmeNo.Helpers
                 var storeCulture = Settings.StoreCulture;
                 if (!string.IsNullOrEmpty(storeCulture))
                 {
-                    try
-                    {
-                        return new CultureInfo(storeCulture);
-                    }
-                    catch (CultureNotFoundException)
-                    {
-                    }
+                    return new CultureInfo(storeCulture);
                 }
                 return CultureInfo.CurrentUICulture;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using GarmeNo.Helpers;
 using GarmeNo.Models.Account;
@@ -47,7 +48,7 @@ namespace GarmeNo.ViewModels
             SendLinkCommand = new Command(async () => await SendLink());
         }
 
-        async System.Threading.Tasks.Task SendLink()
+        async Task SendLink()
         {
             if (string.IsNullOrWhiteSpace(Email))
             {

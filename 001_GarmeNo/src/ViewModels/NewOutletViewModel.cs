@@ -51,10 +51,10 @@ namespace GarmeNo.ViewModels
             }
         }
 
+        private int _selectedIndexPicker;
         /// <summary>
         /// 0 unlocks all items after the full count, 1 unlocks each item once it is counted.
         /// </summary>
-        private int _selectedIndexPicker;
         public int SelectedIndexPicker
         {
             get { return _selectedIndexPicker; }

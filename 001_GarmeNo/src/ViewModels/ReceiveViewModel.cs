@@ -63,10 +63,10 @@ namespace GarmeNo.ViewModels
             }
         }
 
+        private bool _isPOPermission;
         /// <summary>
         /// True when the purchase-order permission is missing, which shows the overlay.
         /// </summary>
-        private bool _isPOPermission;
         public bool IsPOPermission
         {
             get { return _isPOPermission; }

@@ -34,6 +34,7 @@ namespace Xamarin.Essentials
         }
     }
 
+    // Title stands on the base class, as the app's compiled calls name it there.
     public abstract class ShareRequestBase
     {
         public string Title { get; set; }
@@ -41,23 +42,12 @@ namespace Xamarin.Essentials
 
     public class ShareFileRequest : ShareRequestBase
     {
-        public ShareFileRequest() { }
-        public ShareFileRequest(ShareFile file) { File = file; }
-        public ShareFileRequest(string title, ShareFile file) { Title = title; File = file; }
         public ShareFile File { get; set; }
     }
 
-    public class FileBase
+    public class ShareFile
     {
-        internal FileBase(string fullPath) { FullPath = fullPath; }
-        public FileBase(FileBase file) { FullPath = file.FullPath; }
+        public ShareFile(string fullPath) { FullPath = fullPath; }
         public string FullPath { get; }
-        public string FileName => Path.GetFileName(FullPath);
-    }
-
-    public class ShareFile : FileBase
-    {
-        public ShareFile(string fullPath) : base(fullPath) { }
-        public ShareFile(FileBase file) : base(file) { }
     }
 }

@@ -11,13 +11,11 @@ namespace GarmeNo.Servicies.Purchase
     /// </summary>
     public class POService
     {
-        const string BasePath = "/api/services/app/purchaseOrder/";
-
         public async Task<ResponseModel<object>> CreatePOProduct(ProductRequest request)
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<object>>())
             {
-                return await client.PostAsync(BasePath + "CreatePOProduct", request, "");
+                return await client.PostAsync("/api/services/app/purchaseOrder/CreatePOProduct", request, "");
             }
         }
 
@@ -25,7 +23,7 @@ namespace GarmeNo.Servicies.Purchase
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<POResult>>())
             {
-                return await client.PostAsync(BasePath + "GetPurchaseOrders", request, "");
+                return await client.PostAsync("/api/services/app/purchaseOrder/GetPurchaseOrders", request, "");
             }
         }
 
@@ -33,7 +31,7 @@ namespace GarmeNo.Servicies.Purchase
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<PODetailResult>>())
             {
-                return await client.PostAsync(BasePath + "GetDetail", new RquestModelForGetById { Id = id }, "");
+                return await client.PostAsync("/api/services/app/purchaseOrder/GetDetail", new RquestModelForGetById { Id = id }, "");
             }
         }
 
@@ -44,7 +42,7 @@ namespace GarmeNo.Servicies.Purchase
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<object>>())
             {
-                return await client.PostAsync(BasePath + "ReceiveLineItem", line, "");
+                return await client.PostAsync("/api/services/app/purchaseOrder/ReceiveLineItem", line, "");
             }
         }
     }

@@ -16,13 +16,11 @@ namespace GarmeNo.Servicies.Stock
     /// </summary>
     public class StockService
     {
-        const string BasePath = "/api/services/app/";
-
         public async Task<OutletRoot> GetOutlets1()
         {
             using (var client = new GenericRestfulCrudHttpClient<OutletRoot>())
             {
-                return await client.PostAsync(BasePath + "outlet/GetOutletsForCombobox", null, "");
+                return await client.PostAsync("/api/services/app/outlet/GetOutletsForCombobox", null, "");
             }
         }
 
@@ -33,7 +31,7 @@ namespace GarmeNo.Servicies.Stock
         {
             using (var client = new GenericRestfulCrudHttpClient<Root>())
             {
-                return await client.PostAsync(BasePath + "stockTake/GetStockTakes?status=" + status, input, "");
+                return await client.PostAsync("/api/services/app/stockTake/GetStockTakes?status=" + status, input, "");
             }
         }
 
@@ -44,7 +42,7 @@ namespace GarmeNo.Servicies.Stock
         {
             using (var client = new GenericRestfulCrudHttpClient<ListResponseModel<ProductStockDto>>())
             {
-                return await client.PostAsync(BasePath + "stockTake/GetStockTakeDetails?stockTakeId=" + stockTakeId + "&isCounted=" + isCounted, filter, "");
+                return await client.PostAsync("/api/services/app/stockTake/GetStockTakeDetails?stockTakeId=" + stockTakeId + "&isCounted=" + isCounted, filter, "");
             }
         }
 
@@ -55,7 +53,7 @@ namespace GarmeNo.Servicies.Stock
         {
             using (var client = new GenericRestfulCrudHttpClient<ListResponseModel<ProductStockDto>>())
             {
-                return await client.PostAsync(BasePath + "stockTake/GetStockTakeDetailByBarcode?stockTakeId=" + stockTakeId + "&barcode=" + Uri.EscapeDataString(barcode ?? ""), null, "");
+                return await client.PostAsync("/api/services/app/stockTake/GetStockTakeDetailByBarcode?stockTakeId=" + stockTakeId + "&barcode=" + Uri.EscapeDataString(barcode ?? ""), null, "");
             }
         }
 
@@ -67,7 +65,7 @@ namespace GarmeNo.Servicies.Stock
                 {
                     using (var client = new GenericRestfulCrudHttpClient<ResponseModel<object>>())
                     {
-                        return await client.PostAsync(BasePath + "stockTake/UpdateStockTakeDetail", dto, "");
+                        return await client.PostAsync("/api/services/app/stockTake/UpdateStockTakeDetail", dto, "");
                     }
                 }
                 else
@@ -94,7 +92,7 @@ namespace GarmeNo.Servicies.Stock
                 {
                     using (var client = new GenericRestfulCrudHttpClient<ResponseModel<object>>())
                     {
-                        return await client.PostAsync(BasePath + "stockTake/DeleteCountFromStockTake?id=" + id, null, "");
+                        return await client.PostAsync("/api/services/app/stockTake/DeleteCountFromStockTake?id=" + id, null, "");
                     }
                 }
                 else
@@ -118,7 +116,7 @@ namespace GarmeNo.Servicies.Stock
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<StockTakeDto>>())
             {
-                return await client.PostAsync(BasePath + "stockTake/CreateStockTake", input, "");
+                return await client.PostAsync("/api/services/app/stockTake/CreateStockTake", input, "");
             }
         }
 
@@ -134,7 +132,7 @@ namespace GarmeNo.Servicies.Stock
                     using (var client = new GenericRestfulCrudHttpClient<ListResponseModel<FilteredInventoryDto>>())
                     {
                         var input = new { filter, outletId, omitZeroInventory = omitZero };
-                        var response = await client.PostAsync(BasePath + "stock/GetSearchedInventory", input, "");
+                        var response = await client.PostAsync("/api/services/app/stock/GetSearchedInventory", input, "");
                         if (response != null && response.success && response.result?.items != null)
                         {
                             return response;
