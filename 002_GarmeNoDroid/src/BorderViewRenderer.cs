@@ -18,8 +18,7 @@ namespace GarmeNo.Droid
         protected override void OnElementChanged(Xamarin.Forms.Platform.Android.ElementChangedEventArgs<Xamarin.Forms.StackLayout> e)
         {
             base.OnElementChanged(e);
-            // This numeric id comes from the generated resource table, so it has to be updated
-            // whenever the resources are regenerated.
+            // values/public.xml pins border_view at this id, so regenerated resources keep it.
             SetBackgroundDrawable(this.Resources.GetDrawable(2131492870));
         }
     }

@@ -70,6 +70,19 @@ public class RuleTests
     }
 
     [Fact]
+    public void StockTakeOnline_SharedCountKeepsACommaInANameInItsColumn()
+    {
+        var name = Host.Unique("Scarf, ");
+        var code = Host.Unique("88");
+        var id = Server.Post("/api/services/app/purchaseOrder/CreatePOProduct", new { productName = name, barCode = code, outletId = 1, onHandstock = 1 }).GetProperty("id").GetInt32();
+        Server.Post("/api/services/app/stockTake/CreateStockTake", new { outletId = 1, refName = name, isFullCount = false, productIds = new[] { id } });
+        using var home = Host.SignedIn();
+        var output = home.Run("row " + name, "scan " + code, "tap Finish", "tap Share Completed Count");
+
+        Assert.Contains($"\n{code},1,\"{name}\"\n", output.After("tap Share"));
+    }
+
+    [Fact]
     public void Receive_MinusAtZeroIsNotReceived()
     {
         using var home = Host.SignedIn();

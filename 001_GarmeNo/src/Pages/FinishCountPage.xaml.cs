@@ -120,7 +120,8 @@ namespace GarmeNo.Pages
             // there.
             foreach (var item in productList)
             {
-                data += $"{item.Barcode},{item.ActualCounted},{item.ProductName}\n";
+                // The name is quoted (quotes doubled), so a comma or newline in it stays in its column.
+                data += $"{item.Barcode},{item.ActualCounted},\"{item.ProductName?.Replace("\"", "\"\"")}\"\n";
             }
 
             File.Delete(path);

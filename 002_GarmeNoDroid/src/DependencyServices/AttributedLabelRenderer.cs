@@ -44,12 +44,15 @@ namespace GarmeNo.Droid.DependencyServices
                 text.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Rgb(13, 102, 163)), 0, Control.Text.Length, 0);
             }
             Control.SetText(text, TextView.BufferType.Spannable);
-            // Runs on every element change, so a reused renderer adds another Click handler each
-            // time.
-            Control.Click += (sender, ent) =>
+            // The control stays with the renderer, so its Click handler is added once and opens the
+            // page of the element shown now.
+            if (e.OldElement == null)
             {
-                newElement.ShowPage();
-            };
+                Control.Click += (sender, ent) =>
+                {
+                    (Element as AttributedLabel).ShowPage();
+                };
+            }
         }
     }
 }

@@ -32,9 +32,8 @@ namespace GarmeNo.Droid.DependencyServices
             
             foreach (ProductStockDto productStock in productList)
             {
-                // Fields are written as they are, so a comma or newline inside a product name
-                // moves the later columns.
-                s += string.Format("{0},{1},{2}\n", productStock.Barcode, productStock.ActualCounted, productStock.ProductName);
+                // The name is quoted (quotes doubled), so a comma or newline in it stays in its column.
+                s += string.Format("{0},{1},\"{2}\"\n", productStock.Barcode, productStock.ActualCounted, productStock.ProductName?.Replace("\"", "\"\""));
             }
 
             File.WriteAllText(filePath, s);

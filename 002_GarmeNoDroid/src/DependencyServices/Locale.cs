@@ -67,9 +67,8 @@ namespace GarmeNo.Droid.DependencyServices
                 if (cultureName == "ar-SY")
                 {
                     HijriCalendar myCal = new HijriCalendar();
-                     // Reads the year, month and day as Hijri values and builds the matching
-                     // Gregorian DateTime. An out-of-range value throws and is caught below.
-                     date = new DateTime(date.Year, date.Month, date.Day, myCal);
+                     // Takes the Hijri year, month and day of the same day.
+                     date = new DateTime(myCal.GetYear(date), myCal.GetMonth(date), myCal.GetDayOfMonth(date));
                 }
             }
             catch (Exception ex)

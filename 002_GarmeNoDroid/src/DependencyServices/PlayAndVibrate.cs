@@ -10,14 +10,16 @@ namespace GarmeNo.Droid.DependencyServices
 {
     public class PlayAndVibrate : IPlayAndVibrate
     {
+        ToneGenerator toneG;
+
         public void PlayBeepAndVibrate()
         {
             Vibrator vibrator = (Vibrator)Android.App.Application.Context.GetSystemService(Android.App.Application.VibratorService);
             // Vibrates once for 150 ms. VibrationEffect needs API 26 or later.
             vibrator.Vibrate(VibrationEffect.CreateOneShot(150, VibrationEffect.DefaultAmplitude));
-            // Plays through the music stream at volume 200 on the ToneGenerator scale of 0 to 100.
-            // A new generator is made on every call and is never released.
-            ToneGenerator toneG = new ToneGenerator(Stream.Music, 200);
+            // Plays through the music stream at volume 100, the top of the ToneGenerator scale.
+            // One generator serves every beep.
+            toneG = toneG ?? new ToneGenerator(Stream.Music, 100);
             toneG.StartTone(Tone.PropBeep);
         }
     }

@@ -31,7 +31,10 @@ namespace GarmeNo.Droid.DependencyServices
             var filePath = Path.Combine(path, string.Format("{0}.csv", fileName));
             var intent = new Intent();
             intent.SetAction(Intent.ActionSend);
-            intent.PutExtra(Intent.ExtraStream, Android.Net.Uri.Parse(filePath));
+            // The receiving app reads the private file through the FileProvider in the manifest.
+            intent.PutExtra(Intent.ExtraStream, AndroidX.Core.Content.FileProvider.GetUriForFile(MainActivity.GetMainActivity,
+                MainActivity.GetMainActivity.PackageName + ".fileprovider", new Java.IO.File(filePath)));
+            intent.AddFlags(ActivityFlags.GrantReadUriPermission);
             intent.SetType("text/csv");
             // Request code 1 is the value the activity's result handling receives for this
             // chooser.
