@@ -252,7 +252,7 @@ namespace GarmeNo.ViewModels
                         {
                             if (OutletId > 0)
                             {
-                                SelectedItem = OutletList[OutletId - 1];
+                                SelectedItem = OutletList[SelectedPickerIndex];
                             }
                             else
                             {
@@ -278,6 +278,7 @@ namespace GarmeNo.ViewModels
             }
             catch (Exception)
             {
+                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert(LanguageExtension.Localize("Error_Title"), LanguageExtension.Localize("Something went wrong"), LanguageExtension.Localize("Ok_Text"));
             }
         }
     }

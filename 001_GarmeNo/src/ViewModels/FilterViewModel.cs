@@ -79,8 +79,8 @@ namespace GarmeNo.ViewModels
             }
             else
             {
-                var selectedOutlet = OutletDTO.Where(x => x.DisplayText == SelectedItem);
-                Settings.SelectedOutletId = selectedOutlet != null ? selectedOutlet.FirstOrDefault().Value : 1;
+                var selectedOutlet = OutletDTO?.Where(x => x.DisplayText == SelectedItem).FirstOrDefault();
+                Settings.SelectedOutletId = selectedOutlet != null ? selectedOutlet.Value : 1;
             }
         }
 
