@@ -59,6 +59,28 @@ public class RuleTests
     }
 
     [Fact]
+    public void StockTakeOnline_LoadMoreEndsAtTheLastPage()
+    {
+        var (reference, _) = Server.LargeTake(0, 250); // two pages load, Load More brings the third
+        using var home = Host.SignedIn();
+        var more = home.Run("row " + reference, "tap Load More").After("tap Load More");
+
+        Assert.Contains("row 250: > |", more);
+        Assert.DoesNotContain("[button Load More", more);
+    }
+
+    [Fact]
+    public void StockTakeOnline_EmptyUncountedTabOffersNoLoadMoreBesideALongCountedOne()
+    {
+        var (reference, _) = Server.LargeTake(250, 0);
+        using var home = Host.SignedIn();
+        var opened = home.Run("row " + reference).After("row " + reference);
+
+        Assert.Contains("(list: no rows)", opened);
+        Assert.DoesNotContain("[button Load More", opened);
+    }
+
+    [Fact]
     public void StockTakeOnline_LineFoundOnlyByTheServerIsKeptAndFinished()
     {
         var (reference, barcodes) = Server.LargeTake(0, 210); // the uncounted tab loads two pages of 100
@@ -95,6 +117,15 @@ public class RuleTests
         Assert.Contains("row 2: > | Linen Shirt Beige L | 3 | Quantity", output.After("type row 2"));
         Assert.Equal(10, Server.ReceivedQty(3, 6));
         Assert.Equal(3, Server.ReceivedQty(3, 7));
+    }
+
+    [Fact]
+    public void AddProduct_WithNoOutletStoredShowsAnError()
+    {
+        using var home = Host.SignedIn(); // sign-in stops at the expiry alert before it stores the outlets
+        var output = home.Run("tab Products", "type Barcode = 2001234599990", "type SKU = SKU-99990", "type Product Name = No outlet", "tap Done");
+
+        Assert.Contains("ALERT: Error | Something went wrong. Please try again. |", output.After("tap Done"));
     }
 
     [Fact]

@@ -129,6 +129,7 @@ namespace GarmeNo.ViewModels
             }
         }
         public int TotalRecord { get; set; }
+        public int CountedTotalRecord { get; set; }
         public int Skipcount { get; set; }
         public int CountedSkipcount { get; set; }
         public string key { get; set; }
@@ -227,13 +228,14 @@ namespace GarmeNo.ViewModels
                         }
                         else
                         {
-                            // Assigning null goes through the setter, which throws; the empty
-                            // catch below swallows that.
+                            // Assigning null goes through the setter, which throws; the catch
+                            // below shows the error.
                             ProductList = null;
                         }
                     }
                     catch (Exception)
                     {
+                        App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), HUDStatusType.Error);
                     }
                 }
             }
@@ -253,9 +255,8 @@ namespace GarmeNo.ViewModels
                 List<ProductStockDto> productList = await service.GetItemsWithIsCounted(0, this.SelectedStockTakeId);
                 productList = productList.OrderBy(x => x.ProductName).ToList();
                 ProductList.Clear();
-                // Adds items from last to first, so after sorting by name the list shows in
-                // reverse name order.
-                for (int i = productList.Count - 1; i >= 0; i--)
+                // Adds items in name order, as every other path shows them.
+                for (int i = 0; i < productList.Count; i++)
                 {
                     ProductList.Add(productList[i]);
                 }
@@ -314,6 +315,7 @@ namespace GarmeNo.ViewModels
                             }
                             catch (Exception)
                             {
+                                App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), HUDStatusType.Error);
                             }
                         }
                     }
@@ -338,9 +340,9 @@ namespace GarmeNo.ViewModels
         }
         /// <summary>
         /// Called with a first-page response and the items gathered so far; with null arguments it
-        /// only fetches the next page using the stored TotalRecord and the tab's offset. isFirstCall
-        /// clears the cached items for this stock count before saving, and isContedlist picks the
-        /// tab: its lines, its offset, its "more data" flag and the rows shown after saving.
+        /// only fetches the next page using the tab's stored total and offset. isFirstCall clears
+        /// the cached items for this stock count before saving, and isContedlist picks the tab: its
+        /// lines, its total, its offset, its "more data" flag and the rows shown after saving.
         /// </summary>
         private async System.Threading.Tasks.Task GetMoreStockTakesByPaging(ListResponseModel<ProductStockDto> productResponse, ObservableCollection<ProductStockDto> totalProductList, bool isFirstCall = false,bool isContedlist = false)
         {
@@ -351,28 +353,35 @@ namespace GarmeNo.ViewModels
                     totalProductList = new ObservableCollection<ProductStockDto>();
                 }
                 int maxResultCount = 100;
+                // Each tab keeps its own total, as it keeps its own offset: CountedTotalRecord for
+                // counted, TotalRecord for uncounted.
+                int totalRecord = isContedlist ? CountedTotalRecord : TotalRecord;
 
                 if (productResponse != null && productResponse.success && productResponse.result != null && productResponse.result.totalCount > 0)
                 {
-                    TotalRecord = productResponse.result.totalCount;
+                    totalRecord = productResponse.result.totalCount;
                     // When the whole list fits in one page of 100 (for example totalCount 80), the
                     // gathered items are saved and no further page is fetched.
-                    if (TotalRecord <= maxResultCount)
+                    if (totalRecord <= maxResultCount)
                     {
                         await SaveInLocalDatabase(isFirstCall, totalProductList, isContedlist);
                         return;
                     }
                     else
                     {
-                        // TotalRecord then counts what is left after the first page: totalCount
-                        // 250 leaves 150, which still exceeds 100, so more data is flagged as
-                        // available.
-                        TotalRecord = TotalRecord - maxResultCount;
+                        // The tab's total then counts what is left after the first page:
+                        // totalCount 250 leaves 150. Less the tab's offset, it is what is left
+                        // before each later page, and more data is flagged while that exceeds 100.
+                        totalRecord = totalRecord - maxResultCount;
                         _ = DateTime.Now;
                     }
+                    if (isContedlist)
+                        CountedTotalRecord = totalRecord;
+                    else
+                        TotalRecord = totalRecord;
                 }
 
-                    if (maxResultCount >= TotalRecord)
+                    if (maxResultCount >= totalRecord - (isContedlist ? this.CountedSkipcount : this.Skipcount))
                     {
                     if (isContedlist)
                     {
@@ -398,17 +407,13 @@ namespace GarmeNo.ViewModels
                     }
 
                 // Each tab pages on its own offset (Skipcount for uncounted, CountedSkipcount for
-                // counted), so each call moves that tab's offset another 100: 100, 200 and so on.
-                if (isContedlist)
-                    CountedSkipcount = CountedSkipcount + maxResultCount;
-                else
-                    Skipcount = Skipcount + maxResultCount;
-
+                // counted): each call asks for the page 100 past it, and moves it there only once
+                // that page is saved, so a page that fails is asked for again.
                 PagedSortedAndFilteredInputDto productFilter = new PagedSortedAndFilteredInputDto
                 {
                     filter = "",
                     sorting = "productName asc",
-                    skipCount = isContedlist ? this.CountedSkipcount : this.Skipcount,
+                    skipCount = (isContedlist ? this.CountedSkipcount : this.Skipcount) + maxResultCount,
                     maxResultCount = maxResultCount
                 };
                 productResponse = await stockServices.GetStockTakesPage(productFilter, this.SelectedStockTakeId, isContedlist);
@@ -421,11 +426,15 @@ namespace GarmeNo.ViewModels
                 }
                
             await SaveInLocalDatabase(isFirstCall, totalProductList, isContedlist);
+                if (isContedlist)
+                    CountedSkipcount = CountedSkipcount + maxResultCount;
+                else
+                    Skipcount = Skipcount + maxResultCount;
 
             }
             catch (Exception)
             {
-
+                App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), HUDStatusType.Error);
             }
         }
 
