@@ -189,7 +189,7 @@ namespace GarmeNo.ViewModels
 
         /// <summary>
         /// Visibility is set first from whether an access token exists, then the list is reloaded;
-        /// any exception in the load is swallowed and leaves the list null.
+        /// any exception in the load is shown as a toast and leaves the list null.
         /// </summary>
         public async override void OnAppearing()
         {
@@ -273,7 +273,7 @@ namespace GarmeNo.ViewModels
             }
             catch (Exception e)
             {
-
+                App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), Interfaces.HUDStatusType.Error);
             }
         }
         public async Task LoadDataWithoutLogin()
@@ -305,7 +305,7 @@ namespace GarmeNo.ViewModels
         /// <summary>
         /// Fetches only the first 200 stock takes; more are never requested. On success the local
         /// table is wiped and replaced; an empty result also wipes it. Errors, including a null
-        /// response or result, are swallowed and leave the cache as it was.
+        /// response or result, are shown as a toast and leave the cache as it was.
         /// </summary>
         async Task GetDataFromServer(string key, bool isRefresh = false)
         {
@@ -335,7 +335,7 @@ namespace GarmeNo.ViewModels
             }
             catch (Exception e)
             {
-
+                App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), Interfaces.HUDStatusType.Error);
             }
         }
 
