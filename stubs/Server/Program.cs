@@ -101,7 +101,7 @@ app.MapPost("/oauth/token", async (HttpContext ctx) =>
     return Results.Json(new { access_token = shop.IssueToken(user), token_type = "bearer" }, jsonOut);
 });
 
-// E2: a user of the store by user name or email. The name comes unencoded, so '+' is kept as is.
+// E2: a user of the store by user name or email, %-encoded in the query; a '+' is kept as is.
 app.MapPost("/api/services/app/user/GetUserByUserNameOrEmail", (HttpContext ctx) =>
 {
     var name = RawQueryValue(ctx, "name");
@@ -601,7 +601,7 @@ static int QueryInt(HttpContext ctx, string name) =>
 static bool? QueryBool(HttpContext ctx, string name) =>
     bool.TryParse(ctx.Request.Query[name], out var b) ? b : null;
 
-// The value as sent, only %-decoded: the app appends names without encoding them.
+// The value as sent, only %-decoded, so a '+' stays a '+'.
 static string RawQueryValue(HttpContext ctx, string name)
 {
     foreach (var pair in (ctx.Request.QueryString.Value ?? "").TrimStart('?').Split('&'))

@@ -109,6 +109,14 @@ public class RuleTests
     }
 
     [Fact]
+    public void SignIn_EmailWithAnAmpersandFindsItsUser()
+    {
+        using var home = Host.SignedIn("sales&returns@localtestshop.example", "sales123"); // the expiry alert comes after the user is found
+
+        Assert.Contains("\"CurrentUserId\":\"3\"", home.Settings);
+    }
+
+    [Fact]
     public void SignUp_ValidatesFieldsInOrderOneWarningAtATime()
     {
         using var home = new Home();

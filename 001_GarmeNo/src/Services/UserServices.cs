@@ -31,24 +31,24 @@ namespace GarmeNo.Services
             }
         }
         /// <summary>
-        /// The email is appended to the query string as given, without encoding.
+        /// The email is encoded into the query string, as typed.
         /// </summary>
         public async Task<ResponseModel<UserListDto>> GetByEmail(string email)
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<UserListDto>>())
             {
-                return await client.PostAsync("/api/services/app/GetByEmail?Email=" + email, null, "");
+                return await client.PostAsync("/api/services/app/GetByEmail?Email=" + Uri.EscapeDataString(email), null, "");
             }
         }
         /// <summary>
-        /// The name or email is appended unencoded, so characters such as &amp; or + can change the
-        /// query.
+        /// The name or email is encoded into the query string, so characters such as &amp; or +
+        /// reach the server as typed.
         /// </summary>
         public async Task<ResponseModel<UserListDto>> GetUserByUserNameOrEmail(string userNameOrEmail)
         {
             using (var client = new GenericRestfulCrudHttpClient<ResponseModel<UserListDto>>())
             {
-                return await client.PostAsync("/api/services/app/user/GetUserByUserNameOrEmail?name=" + userNameOrEmail, null, "");
+                return await client.PostAsync("/api/services/app/user/GetUserByUserNameOrEmail?name=" + Uri.EscapeDataString(userNameOrEmail), null, "");
             }
         }
     }
