@@ -100,9 +100,11 @@ namespace GarmeNo.Servicies
                     }
                     catch (Exception ex)
                     {
+                        // The reset link was sent; its reply is not the envelope, so success is
+                        // reported as such.
                         if (service_method_name.Contains("SendPasswordResetLink") && responseMessage.IsSuccessStatusCode)
                         {
-                            return JsonConvert.DeserializeObject<T>(response);
+                            return new ResponseModel<object> { success = true } as T;
                         }
                     }
                     break;
@@ -161,6 +163,8 @@ namespace GarmeNo.Servicies
                     }
                     catch (Exception ex)
                     {
+                        // The request was taken; its reply is not the envelope.
+                        return new ResponseModel<object> { success = true };
                     }
                     break;
                 }

@@ -97,9 +97,14 @@ namespace GarmeNo.Models.PO
 
 
         /// <summary>
-        /// Hides the base member of this name. RaiseUpdate raises this event.
+        /// Hides the base member of this name and hands its handlers to BaseModel's event, the one
+        /// that bindings listen to and RaiseUpdate raises.
         /// </summary>
-        public new event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public new event System.ComponentModel.PropertyChangedEventHandler PropertyChanged
+        {
+            add { base.PropertyChanged += value; }
+            remove { base.PropertyChanged -= value; }
+        }
 
         [JsonIgnore]
         public double EnteredReceivedQty
@@ -124,10 +129,7 @@ namespace GarmeNo.Models.PO
         /// </summary>
         public void RaiseUpdate()
         {
-            if (PropertyChanged != null)
-            {
-                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("IsVisible"));
-            }
+            SetPropertyChanged("IsVisible");
         }
         [JsonIgnore]
         private double _totalReceivedQty;

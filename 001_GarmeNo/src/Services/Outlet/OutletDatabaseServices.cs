@@ -58,8 +58,8 @@ namespace GarmeNo.Services.Outlet
         }
 
         /// <summary>
-        /// An exception thrown while starting the insert returns null instead of a Task. Callers
-        /// that await the result must check for null first.
+        /// An exception thrown while starting the insert comes back in the returned Task, so the
+        /// caller's await throws it.
         /// </summary>
         public Task<int> SaveItemListAsync(ObservableCollection<OutletDto> stockTakes)
         {
@@ -67,10 +67,10 @@ namespace GarmeNo.Services.Outlet
             {
                 return database.InsertAllAsync(stockTakes);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                return Task.FromException<int>(ex);
             }
-            return null;
         }
 
         public Task<int> DeleteItemAsync(OutletDto item)

@@ -24,7 +24,7 @@ namespace GarmeNo.Services.Product
         ProductServices service;
         /// <summary>
         /// Page results from one DownloadProducts call collect here. It is set back to null after
-        /// they are saved, so the next call starts empty.
+        /// they are saved or the call fails, so the next call starts empty.
         /// </summary>
         List<ProductDto> downloadedProduct;
 
@@ -110,7 +110,7 @@ namespace GarmeNo.Services.Product
                         }
 
                         // The batch is saved only after every page task has finished. A failing
-                        // page is tracked inside DownladProducts and does not fail this wait.
+                        // page fails this wait, and nothing of the batch is saved.
                         await Task.WhenAll(taskLists.ToArray());
                         if (downloadedProduct != null && downloadedProduct.Count > 0)
                         {
@@ -131,6 +131,7 @@ namespace GarmeNo.Services.Product
                 }
                 catch (Exception ex)
                 {
+                    downloadedProduct = null;
                     ex.Track();
                     App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), Interfaces.HUDStatusType.Error);
                 }
@@ -159,7 +160,7 @@ namespace GarmeNo.Services.Product
 
         /// <summary>
         /// Fetches one page and appends its items to downloadedProduct. Exceptions are tracked and
-        /// swallowed, so the caller's Task.WhenAll always completes.
+        /// rethrown, so the caller's Task.WhenAll fails with them.
         /// </summary>
         private async Task DownladProducts(
           ProductFilterModel filterRequest
@@ -180,6 +181,7 @@ namespace GarmeNo.Services.Product
             catch (Exception ex)
             {
                 ex.Track();
+                throw;
             }
         }
 
@@ -200,7 +202,7 @@ namespace GarmeNo.Services.Product
                 modifiedDateTime = lastSyncDate.Value,
                 maxResultCount = MAX_RESULT,
                 skipCount = 0,
-                outletId = 1,
+                outletId = outletId,
                 filter = filter,
                 sorting = "0"
             };
@@ -227,7 +229,7 @@ namespace GarmeNo.Services.Product
                             // pageCount 2, and the loop runs i = 0..2.
                             pageCount = (int)Math.Ceiling((decimal)(count / MAX_RESULT));
                         }
-                        List<Task> tasks = new List<Task>();
+                        List<Task<ListResponseModel<ProductOutletDto>>> tasks = new List<Task<ListResponseModel<ProductOutletDto>>>();
                         for (int i = 0; i <= pageCount; i++)
                         {
                             var productFilterModel =
@@ -237,9 +239,15 @@ namespace GarmeNo.Services.Product
                             var task = service.GetOutletProductStock(productFilterModel);
                             tasks.Add(task);
                         }
-                        // Waits for every page request to finish. The pages returned here are not
-                        // passed to the database.
+                        // Waits for every page request to finish, then saves each page as the first.
                         await Task.WhenAll(tasks.ToArray());
+                        foreach (var page in tasks)
+                        {
+                            if (page.Result != null && page.Result.result != null && page.Result.result.items.Count > 0)
+                            {
+                                database.UpdateAllProductStocks(page.Result.result.items.Where(x => x.ProductId > 0));
+                            }
+                        }
 
                         return true;
                     }

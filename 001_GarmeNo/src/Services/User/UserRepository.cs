@@ -49,8 +49,7 @@ namespace GarmeNo.Services.User
                                 Settings.GrantedPermissionNames = null;
                                 Settings.GrantedPermissionNames = new ObservableCollection<string>(response.result.GrantedPermissionNames);
                             }
-                            // If no permissions were ever stored this lookup can throw, which the
-                            // catch below turns into a generic error toast.
+                            // If no permissions were ever stored, Settings gives an empty set here.
                             var isStocktake = Settings.GrantedPermissionNames.Contains("Pages.Tenant.Inventories.Stocktake");
                         }
                         // On success the result is returned even when it is null, and the caller
@@ -84,17 +83,18 @@ namespace GarmeNo.Services.User
                     var response = await service.GetAllUsers();
                     if (response != null && response.success)
                     {
+                        bool saved = true;
                         // An empty user list leaves the local store unchanged rather than clearing
                         // it.
                         if (response.result != null && response.result.items.Count > 0)
                         {
-                            database.UpdateUsers(response.result.items);
+                            saved = database.UpdateUsers(response.result.items);
                         }
                         if (response.result != null && response.result.items.Count > 0)
                         {
                             // Case-insensitive match on the stored login email; a user or setting
-                            // with no email throws and ends in the catch.
-                            var currentUser = response.result.items.FirstOrDefault(x => x.EmailAddress.ToLower() == Settings.CurrentUserEmail.ToLower());
+                            // with no email matches nothing.
+                            var currentUser = response.result.items.FirstOrDefault(x => string.Equals(x.EmailAddress, Settings.CurrentUserEmail, StringComparison.OrdinalIgnoreCase));
                             if (currentUser != null)
                             {
                                 Settings.CurrentUserId = currentUser.Id;
@@ -104,8 +104,8 @@ namespace GarmeNo.Services.User
                                 }
                             }
                         }
-                        // True once the server reports success, even if nothing was stored.
-                        return true;
+                        // True once the server reports success and the users, if any, were stored.
+                        return saved;
                     }
                     else if (response != null && response.error != null && response.error.message != null)
                     {
@@ -137,9 +137,8 @@ namespace GarmeNo.Services.User
                     {
                         if (response.result != null && response.result.items.Count > 0)
                         {
-                            // The result of the local save is ignored, so true is returned even
-                            // when it fails.
-                            database.UpdateRoles(response.result.items);
+                            // False when the local save fails.
+                            return database.UpdateRoles(response.result.items);
                         }
                         return true;
                     }

@@ -60,8 +60,8 @@ namespace GarmeNo.Servicies.Product
         }
 
         /// <summary>
-        /// An exception thrown while starting the insert returns null instead of a Task. Callers
-        /// that await the result must check for null first.
+        /// An exception thrown while starting the insert comes back in the returned Task, so the
+        /// caller's await throws it.
         /// </summary>
         public Task<int> SaveItemListAsync(ObservableCollection<ProductStockDto> products)
         {
@@ -69,10 +69,10 @@ namespace GarmeNo.Servicies.Product
             {
                 return database.InsertAllAsync(products);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                return Task.FromException<int>(ex);
             }
-            return null;
         }
 
         /// <summary>

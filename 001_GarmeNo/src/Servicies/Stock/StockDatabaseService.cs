@@ -49,8 +49,8 @@ namespace GarmeNo.Servicies.Stock
         }
 
         /// <summary>
-        /// An exception thrown while starting the insert returns null instead of a Task. Callers
-        /// that await the result must check for null first.
+        /// An exception thrown while starting the insert comes back in the returned Task, so the
+        /// caller's await throws it.
         /// </summary>
         public Task<int> SaveItemListAsync(ObservableCollection<StockTakeDto> stockTakes)
         {
@@ -58,10 +58,10 @@ namespace GarmeNo.Servicies.Stock
             {
                 return database.InsertAllAsync(stockTakes);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                return Task.FromException<int>(ex);
             }
-            return null;
         }
 
         public Task<int> DeleteItemAsync(StockTakeDto item)
