@@ -119,7 +119,7 @@ public class JobTests
     {
         using var home = Host.SignedIn();
         var before = Server.ReceivedQty(2, 3); // PO-0002, Slim Jeans Blue 32
-        var output = home.Run("tab Receive", "row PO-0002", "scan 2001234500036");
+        var output = home.Run("tab Receive", "row PO-0002", "scan 2001234500036", "tap Finish");
 
         var list = output.After("tab Receive");
         Assert.Contains("row 1: PO-0003 |", list);
@@ -128,6 +128,7 @@ public class JobTests
         Assert.DoesNotContain("Permission required", list);
         Assert.Contains("BEEP", output.After("scan"));
         Assert.Equal(before + 1, Server.ReceivedQty(2, 3));
+        Assert.Contains("1 items counted", output.After("tap Finish")); // from the uncounted tab, which the line left
     }
 
     [Fact]

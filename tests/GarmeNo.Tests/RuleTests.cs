@@ -28,12 +28,23 @@ public class RuleTests
         using var home = new Home();
         var output = home.Run("tap Start a new count", "scan 2001234500074", "tap All Counted", "delete 1", "tap Close",
             "tap Start a new count", "scan 2001234500074", "tap Close", "tap +", "scan 2001234500081", "tap Close",
-            "row 1", "tap All Counted", "delete 1", "tap Close", "tap +");
+            "row 1", "tap All Counted", "delete 1", "tap Close", "tap +",
+            "tap +Add", "type Barcode = 555", "type SKU = S555", "type Product Name = Added one", "tap Done");
 
         Assert.Contains("(list: no rows)", output.After("tap Start a new count", 2)); // id 1 again, none of the removed lines
         var opened = output.After("tap +", 2);
         Assert.Contains("== ManageProduct ==", opened);
         Assert.Contains("(list: no rows)", opened);
+        Assert.Contains("row 1: > | Added one | 1", output.After("tap Done")); // a new id, past the line left in the other count
+    }
+
+    [Fact]
+    public void SignedOutCount_ScanOnCountedTabOfAnUncountedLineListsIt()
+    {
+        using var home = new Home();
+        var output = home.Run("tap Start a new count", "scan 2001234500074", "tap All Counted", "delete 1", "scan 2001234500074");
+
+        Assert.Contains("row 1: > | 1\n", output.After("scan", 2));
     }
 
     [Fact]
@@ -45,6 +56,26 @@ public class RuleTests
         var shown = Regex.Match(output.After("rowtap 1 -"), @"row 1: > \| Cotton T-Shirt White M \| (\d+) \|").Groups[1].Value;
         var line = Server.Post("/api/services/app/stockTake/GetStockTakeDetails?stockTakeId=2", new { filter = "2001234500012" }).GetProperty("items")[0];
         Assert.Equal(double.Parse(shown), line.GetProperty("actualCounted").GetDouble());
+    }
+
+    [Fact]
+    public void StockTakeOnline_ScanOnCountedTabOfAnUncountedLineIsSent()
+    {
+        using var home = Host.SignedIn();
+        var output = home.Run("row Weekly count Main Street", "tap All Counted", "scan 2001234500029");
+
+        var shown = Regex.Match(output.After("scan"), @"row 1: > \| Cotton T-Shirt Black L \| (\d+)\n").Groups[1].Value;
+        var line = Server.Post("/api/services/app/stockTake/GetStockTakeDetails?stockTakeId=2", new { filter = "2001234500029" }).GetProperty("items")[0];
+        Assert.Equal(double.Parse(shown), line.GetProperty("actualCounted").GetDouble());
+    }
+
+    [Fact]
+    public void StockTakeOnline_FilterWithNoOutletsStored_StaysOnTheNewCount()
+    {
+        using var home = Host.SignedIn(); // no outlets: sign-in stops at the expiry alert before storing them
+        var output = home.Run("tap +", "focus Enter product name, SKU or barcode");
+
+        Assert.Contains("== NewOutletPage ==", output.After("focus"));
     }
 
     [Fact]
@@ -70,12 +101,14 @@ public class RuleTests
     }
 
     [Fact]
-    public void Receive_MinusAtZeroIsNotReceived()
+    public void Receive_MinusAtZeroOrOnAnEmptyEntryIsNotReceived()
     {
         using var home = Host.SignedIn();
-        var output = home.Run("tab Receive", "row PO-0002", "type Search... = jacket", "tap search.svg", "row 1", "rowtap 1 -", "tap Finish");
+        var output = home.Run("tab Receive", "row PO-0002", "type Search... = jacket", "tap search.svg", "row 1", "rowtap 1 -",
+            "type row 1 = ", "rowtap 1 -", "tap Finish");
 
         Assert.Contains("row 1: > | Denim Jacket M | 0 | Quantity", output.After("rowtap 1 -"));
+        Assert.Contains("row 1: > | Denim Jacket M | Quantity", output.After("rowtap 1 -", 2));
         Assert.Contains("0 items counted", output.After("tap Finish"));
     }
 
@@ -95,6 +128,15 @@ public class RuleTests
         Assert.Contains("row 2: > | Linen Shirt Beige L | 3 | Quantity", output.After("type row 2"));
         Assert.Equal(10, Server.ReceivedQty(3, 6));
         Assert.Equal(3, Server.ReceivedQty(3, 7));
+    }
+
+    [Fact]
+    public void OtherScreens_ProductsPageShowsItsProductsGrid()
+    {
+        using var home = new Home();
+        var output = home.Run("open ProductsPage");
+
+        Assert.DoesNotContain("Create products", output.After("open ProductsPage"));
     }
 
     [Fact]

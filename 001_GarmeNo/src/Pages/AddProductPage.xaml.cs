@@ -123,9 +123,9 @@ namespace GarmeNo.Pages
             {
                 ProStockDatabaseService pdservice = new ProStockDatabaseService();
                 List<ProductStockDto> stockDtos = await pdservice.GetItemsAsync();
-                // Id is one more than the number of stored rows, so deleted rows can make it
-                // repeat an Id already in use.
-                product.Id = stockDtos.Count + 1;
+                // Id is one more than the highest stored Id, so it stays unique when rows have
+                // been deleted.
+                product.Id = stockDtos.Select(x => x.Id).DefaultIfEmpty().Max() + 1;
                 product.Barcode = skuBarcodeEntry.Text;
                 product.ProductName = productEntry.Text;
                 int actualCount;

@@ -329,6 +329,7 @@ namespace GarmeNo.Pages
                                 noMatchView.Opacity = 1;
                                 await noMatchView.FadeTo(1, 1500);
                                 noMatchView.Opacity = 0;
+                                return;
                             }
 
                             //update value on database
@@ -348,7 +349,7 @@ namespace GarmeNo.Pages
                         }
                         catch (Exception ex)
                         {
-
+                            App.Instance.Hud.DisplayToast(LanguageExtension.Localize("SomethingWrong"), HUDStatusType.Error);
                         }
                     }
                 });

@@ -43,10 +43,12 @@ namespace GarmeNo.Pages
             viewModel.CountTypeIsFull = "false";
 
             // Focusing the filter entry opens the product filter page rather than taking typed
-            // text. It reads OutletList at SelectedPicker, so it relies on OnAppearing having
-            // loaded the outlets and selected one.
+            // text. It reads OutletList at SelectedPicker, so it opens only once OnAppearing has
+            // loaded the outlets and one is selected.
             txtFilter.Focused += (object sender, FocusEventArgs e) =>
             {
+                if (viewModel.OutletList == null || viewModel.SelectedPicker < 0 || viewModel.SelectedPicker >= viewModel.OutletList.Count)
+                    return;
                 Navigation.PushAsync(new FilterProductPage(viewModel.InventoryList,
                     viewModel.OutletList[viewModel.SelectedPicker].Value,viewModel.IsOmitToggled));
             };

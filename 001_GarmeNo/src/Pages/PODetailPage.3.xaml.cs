@@ -56,22 +56,24 @@ namespace GarmeNo.Pages
                     var a1 = viewModel.PODetailList;
 
                     // b counts lines checked before a match; it equals MainPODetailList's length
-                    // only when nothing matched, which is then compared against PODetailList's
-                    // count.
+                    // only when nothing matched.
                     int b = 0;
                     foreach (var a in viewModel.MainPODetailList)
                     {
                         if (a.title == item.title)
                         {
                             // Bumped before the line is removed or reassigned, so the list shows
-                            // the new count.
+                            // the new count; a line not shown is put at the top.
                             a.EnteredReceivedQty += 1;
                             if (!IsAllReceived)
                                 a1.Remove(a);
                             else
                             {
                                 var index = a1.IndexOf(a);
-                                a1[index] = a;
+                                if (index < 0)
+                                    a1.Insert(0, a);
+                                else
+                                    a1[index] = a;
                             }
                          
                             break;
@@ -81,7 +83,7 @@ namespace GarmeNo.Pages
 
                     // The new line is added only when the scan matched nothing and the full list
                     // is shown.
-                    if (b == a1.Count && IsAllReceived)
+                    if (b == viewModel.MainPODetailList.Count && IsAllReceived)
                         a1.Insert(0, item);
                 }
                 else
@@ -145,7 +147,7 @@ namespace GarmeNo.Pages
                     }
                     catch (Exception)
                     {
-
+                        await DisplayAlert("Error_Title".Localize(), "SomethingWrong".Localize(), "Ok_Text".Localize());
                     }
                 }
 

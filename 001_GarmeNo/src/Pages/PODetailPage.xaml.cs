@@ -285,9 +285,8 @@ namespace GarmeNo.Pages
             {
                 i++;
 
-                string tempbarcode = "DemoHoodie4XL";
+                string tempbarcode = viewModel.BackOrderBarCode;
 
-                if (i <= 30)
                 {
                     var tempList = viewModel.PODetailList;
                     var foundItem = viewModel.MainPODetailList.Where(x => x.barCode == tempbarcode).FirstOrDefault();
@@ -349,7 +348,7 @@ namespace GarmeNo.Pages
             }
             catch (Exception)
             {
-
+                await DisplayAlert(LanguageExtension.Localize("Error_Title"), LanguageExtension.Localize("SomethingWrong"), LanguageExtension.Localize("Ok_Text"));
             }
         }
 
@@ -385,14 +384,14 @@ namespace GarmeNo.Pages
             if (double.TryParse(tempText, out num))
             {
                 num--;
-                // The count is clamped at zero; the -1 below is sent only when the entry changed.
+                // The count is clamped at zero; the -1 below is sent only when the entry changed,
+                // so text that does not parse is left as it is and sends nothing.
                 if (num < 0)
                 {
                     num = 0;
                 }
                 entry.Text = num.ToString();
             }
-            entry.Text = num.ToString();
             // The line is marked received and updated only when its quantity changed.
             if (entry.Text != tempText)
             {

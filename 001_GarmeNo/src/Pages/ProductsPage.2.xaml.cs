@@ -24,7 +24,6 @@ namespace GarmeNo.Pages
         /// </summary>
         string SetTitle(bool isLogin)
         {
-            isLogin = false;
             if (isLogin)
             {
                 ProductsGrid.IsVisible = true;

@@ -78,11 +78,11 @@ namespace GarmeNo.Pages
 
         public void LoggedIn()
         {
-            // On Android, before any disappearance, this calls base.OnAppearing directly and skips
-            // this page's override, so labels and photo are not refreshed here.
+            // On Android, before any disappearance, OnAppearing may not fire after sign-in, so it
+            // is called by hand here to refresh the grids, labels and photo.
             if (Device.RuntimePlatform == Device.Android && !isDisAppearCalledEver)
             {
-                base.OnAppearing();
+                OnAppearing();
                 ViewModel.OnAppearing();
             }
         }
