@@ -61,12 +61,14 @@ public class RuleTests
     [Fact]
     public void StockTakeOnline_ScanOnCountedTabOfAnUncountedLineIsSent()
     {
+        var (reference, barcodes) = Server.LargeTake(1, 1);
         using var home = Host.SignedIn();
-        var output = home.Run("row Weekly count Main Street", "tap All Counted", "scan 2001234500029");
+        var output = home.Run("row " + reference, "tap All Counted", "scan " + barcodes[1]);
 
-        var shown = Regex.Match(output.After("scan"), @"row 1: > \| Cotton T-Shirt Black L \| (\d+)\n").Groups[1].Value;
-        var line = Server.Post("/api/services/app/stockTake/GetStockTakeDetails?stockTakeId=2", new { filter = "2001234500029" }).GetProperty("items")[0];
-        Assert.Equal(double.Parse(shown), line.GetProperty("actualCounted").GetDouble());
+        Assert.Contains($"row 1: > | {barcodes[1]} | 1\n", output.After("scan"));
+        var take = Server.Post("/api/services/app/stockTake/GetStockTakes?status=0", new { filter = reference }).GetProperty("items")[0].GetProperty("id");
+        var line = Server.Post($"/api/services/app/stockTake/GetStockTakeDetails?stockTakeId={take}", new { filter = barcodes[1] }).GetProperty("items")[0];
+        Assert.Equal(1, line.GetProperty("actualCounted").GetDouble());
     }
 
     [Fact]

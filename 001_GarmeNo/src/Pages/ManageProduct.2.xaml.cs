@@ -30,11 +30,10 @@ namespace GarmeNo.Pages
                 var barcodeItem = new ProStockDatabaseService();
                 var itemList = await barcodeItem.GetItemsAsync();
                 // Built up front but used only when no list or database match exists. Its Id is
-                // the stored item count plus one, so with 12 stored items the new entry gets Id
-                // 13.
+                // one more than the highest stored Id, so it stays unique when rows are deleted.
                 var ProductTest = new ProductStockDto()
                 {
-                    Id = itemList.Count + 1,
+                    Id = itemList.Select(x => x.Id).DefaultIfEmpty().Max() + 1,
                     StockTakeId = viewModel.SelectedStockTakeId,
                     ActualCounted = 1,
                     Iscounted = true,
