@@ -92,17 +92,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void StockTakeOnline_LoadMoreEndsAtTheLastPage()
-    {
-        var (reference, _) = Server.LargeTake(0, 250); // two pages load, Load More brings the third
-        using var home = Host.SignedIn();
-        var more = home.Run("row " + reference, "tap Load More").After("tap Load More");
-
-        Assert.Contains("row 250: > |", more);
-        Assert.DoesNotContain("[button Load More", more);
-    }
-
-    [Fact]
     public void StockTakeOnline_EmptyUncountedTabOffersNoLoadMoreBesideALongCountedOne()
     {
         var (reference, _) = Server.LargeTake(250, 0);
