@@ -278,13 +278,10 @@ namespace GarmeNo.Pages
             Navigation.PopModalAsync();
         }
 
-        int i = 0;
         async void TestingMethod()
         {
             try
             {
-                i++;
-
                 string tempbarcode = viewModel.BackOrderBarCode;
 
                 {
