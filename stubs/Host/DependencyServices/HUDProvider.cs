@@ -1,4 +1,4 @@
-// Stand-in for 002_GarmeNoDroid/src/DependencyServices/HUDProvider.cs (AndHUD progress and
+// Stand-in for GarmeNoDroid/src/DependencyServices/HUDProvider.cs (AndHUD progress and
 // Snackbar toasts): prints each toast and progress as a "HUD:" line.
 using System;
 using GarmeNo.Host.DependencyServices;

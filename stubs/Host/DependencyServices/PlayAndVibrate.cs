@@ -1,4 +1,4 @@
-// Stand-in for 002_GarmeNoDroid/src/DependencyServices/PlayAndVibrate.cs (a beep and a 150 ms
+// Stand-in for GarmeNoDroid/src/DependencyServices/PlayAndVibrate.cs (a beep and a 150 ms
 // vibration): prints BEEP.
 using System;
 using GarmeNo.Host.DependencyServices;

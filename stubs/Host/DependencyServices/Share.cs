@@ -1,4 +1,4 @@
-// Stand-in for 002_GarmeNoDroid/src/DependencyServices/Share.cs (an Android share chooser for the
+// Stand-in for GarmeNoDroid/src/DependencyServices/Share.cs (an Android share chooser for the
 // CSV that HandleFile wrote): prints the file it would share, then raises DismissShared, as the
 // activity result does when the chooser closes.
 using System;

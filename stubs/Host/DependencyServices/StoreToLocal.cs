@@ -1,4 +1,4 @@
-// Stand-in for 002_GarmeNoDroid/src/DependencyServices/StoreToLocal.cs (bool flags in Android's
+// Stand-in for GarmeNoDroid/src/DependencyServices/StoreToLocal.cs (bool flags in Android's
 // shared preferences): keeps them in StoreToLocal.json in the app's local data folder.
 using System;
 using System.Collections.Generic;
