@@ -1,26 +1,41 @@
-using System.Runtime.CompilerServices;
-using System.Timers;
-using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using GarmeNo.ViewModels;
-using GarmeNo.UserControls;
-using GarmeNo.Resources;
-using GarmeNo.Helpers;
-using Microsoft.EntityFrameworkCore.Internal;
-
 namespace GarmeNo.Pages
 {
-    /// <summary>
-    /// Page class for the products list. The layout and behaviour come from BaseContentPage bound
-    /// to the plain ViewModel, since the page binds nothing.
-    /// </summary>
-    public class ProductsPageXaml : global::GarmeNo.Pages.BaseContentPage<global::GarmeNo.ViewModels.ViewModel>
+    using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
+    using GarmeNo;
+    using FFImageLoading.Svg.Forms;
+    
+    
+    public partial class ProductsPage : ProductsPageXaml
     {
-        /// <summary>
-        /// The constructor is empty, so all setup happens in the base page.
-        /// </summary>
-        public ProductsPageXaml()
+        
+        public ProductsPage()
         {
+            // InitializeComponent must run first, because SetTitle touches ProductsGrid and
+            // LoginOptionGrid, which are only set once the XAML has loaded.
+            this.InitializeComponent();
+            Title = SetTitle(true);
+            // The page draws its own 44-unit header row, so the navigation bar is hidden.
+            NavigationPage.SetHasNavigationBar(this, false);
+        }
+        
+        /// <summary>
+        /// Both grids share row 1; exactly one is made visible.
+        /// </summary>
+        string SetTitle(bool isLogin)
+        {
+            if (isLogin)
+            {
+                ProductsGrid.IsVisible = true;
+                LoginOptionGrid.IsVisible = false;
+                return "Products";
+            }
+            else
+            {
+                ProductsGrid.IsVisible = false;
+                LoginOptionGrid.IsVisible = true;
+                return "Products";
+            }
         }
     }
 }
