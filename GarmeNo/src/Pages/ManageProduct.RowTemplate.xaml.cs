@@ -96,7 +96,7 @@ namespace GarmeNo.Pages
                 txtCount.Keyboard = Keyboard.Numeric;
                 txtCount.HorizontalOptions = LayoutOptions.FillAndExpand;              
                 // The typed count is handled when the entry loses focus, not on each keystroke.
-                txtCount.Unfocused += txtCount_PropertyChanged;
+                txtCount.Unfocused += txtCount_Unfocused;
                 txtCount.TextColor = Colors.PrimaryTextColor;
                 txtCount.FontSize = 14;
                 txtCount.Focused += Focused_Entry;

@@ -586,10 +586,10 @@ namespace GarmeNo.Pages
             }
         }
 
-        void txtCount_PropertyChanged(object sender, FocusEventArgs e)
+        void txtCount_Unfocused(object sender, FocusEventArgs e)
         {
-            // On iOS the scanner row is shrunk to a fixed 35 units whenever a count Entry changes,
-            // leaving room for the keyboard.
+            // On iOS the scanner row is shrunk to a fixed 35 units whenever a count Entry loses
+            // focus, leaving room for the keyboard.
             if (Device.RuntimePlatform == "iOS")
             {
                 ScannerGridHeight.Height = new GridLength(35, GridUnitType.Absolute);

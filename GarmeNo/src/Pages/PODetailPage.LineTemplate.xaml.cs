@@ -12,7 +12,7 @@ namespace GarmeNo.Pages
 {
     public partial class PODetailPage
     {
-        private sealed partial class ha
+        private sealed partial class LineTemplateLoader
         {
             internal PODetailPage root;
 
@@ -48,7 +48,7 @@ namespace GarmeNo.Pages
                 };
                 // The handler runs when focus leaves the field, not on each keystroke, so a partly
                 // typed number is not handled midway.
-                txtCount.Unfocused += root.txtCount_TextChanged;
+                txtCount.Unfocused += root.txtCount_Unfocused;
                 // With no quantity entered, the ordered quantity shows as a hint in the empty
                 // field.
                 txtCount.SetBinding(Entry.PlaceholderProperty, "quantity");

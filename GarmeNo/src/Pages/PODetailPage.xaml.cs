@@ -76,9 +76,9 @@ namespace GarmeNo.Pages
         {
             NavigationPage.SetHasNavigationBar(this, false);
             ViewModel.PODetailPage = this;
-            // Each row is built by the ha cell builder; a ListView needs a Cell from its template.
+            // Each row is built by LineTemplateLoader; a ListView needs a Cell from its template.
             var lineTemplate = new DataTemplate();
-            ((Xamarin.Forms.Internals.IDataTemplate)lineTemplate).LoadTemplate = new ha { root = this }.LoadDataTemplate;
+            ((Xamarin.Forms.Internals.IDataTemplate)lineTemplate).LoadTemplate = new LineTemplateLoader { root = this }.LoadDataTemplate;
             barcodeListView.ItemTemplate = lineTemplate;
             DefineGestures();
             InitializeZxing();
@@ -447,10 +447,10 @@ namespace GarmeNo.Pages
         {
         }
 
-        private async void txtCount_TextChanged(object sender, FocusEventArgs e)
+        private async void txtCount_Unfocused(object sender, FocusEventArgs e)
         {
-            // On iOS the scanner row gets its height back whenever the text changes, mirroring the
-            // unfocus handler.
+            // On iOS the scanner row gets its height back whenever the entry loses focus, mirroring
+            // the unfocus handler.
             if (Device.RuntimePlatform == Device.iOS)
             {
                 ScannerGridHeight.Height = new GridLength(35, GridUnitType.Star);
@@ -472,8 +472,8 @@ namespace GarmeNo.Pages
                 entry.Text = "0";
             }
             var item = (PurchaseOrderLineItem)entry.BindingContext;
-            // An over-limit value is reverted to the stored receivedQty, which raises TextChanged
-            // again with a valid value.
+            // An over-limit value is reverted to the stored receivedQty, which is within the
+            // limit.
             if (num > maxQuantity)
             {
                 DisplayAlert(LanguageExtension.Localize("Error_Title"), LanguageExtension.Localize("TotalMustBeLessThanOrEqual"), LanguageExtension.Localize("Ok_Text"));
