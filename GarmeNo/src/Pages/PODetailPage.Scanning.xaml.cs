@@ -53,38 +53,38 @@ namespace GarmeNo.Pages
 
                     item.IsCurrentlyUpdate = true;
 
-                    var a1 = viewModel.PODetailList;
+                    var visibleLines = viewModel.PODetailList;
 
-                    // b counts lines checked before a match; it equals MainPODetailList's length
-                    // only when nothing matched.
-                    int b = 0;
-                    foreach (var a in viewModel.MainPODetailList)
+                    // checkedCount counts lines checked before a match; it equals MainPODetailList's
+                    // length only when nothing matched.
+                    int checkedCount = 0;
+                    foreach (var line in viewModel.MainPODetailList)
                     {
-                        if (a.title == item.title)
+                        if (line.title == item.title)
                         {
                             // Bumped before the line is removed or reassigned, so the list shows
                             // the new count; a line not shown is put at the top.
-                            a.EnteredReceivedQty += 1;
+                            line.EnteredReceivedQty += 1;
                             if (!IsAllReceived)
-                                a1.Remove(a);
+                                visibleLines.Remove(line);
                             else
                             {
-                                var index = a1.IndexOf(a);
+                                var index = visibleLines.IndexOf(line);
                                 if (index < 0)
-                                    a1.Insert(0, a);
+                                    visibleLines.Insert(0, line);
                                 else
-                                    a1[index] = a;
+                                    visibleLines[index] = line;
                             }
                          
                             break;
                         }
-                        b++;
+                        checkedCount++;
                     }
 
                     // The new line is added only when the scan matched nothing and the full list
                     // is shown.
-                    if (b == viewModel.MainPODetailList.Count && IsAllReceived)
-                        a1.Insert(0, item);
+                    if (checkedCount == viewModel.MainPODetailList.Count && IsAllReceived)
+                        visibleLines.Insert(0, item);
                 }
                 else
                 {
@@ -92,7 +92,7 @@ namespace GarmeNo.Pages
                     try
                     {
                         
-                        var a1 = viewModel.PODetailList;
+                        var visibleLines = viewModel.PODetailList;
                         var itemToUpdate = viewModel.MainPODetailList.Where(x => x.barCode == result.Text).FirstOrDefault();
                         
                         if (itemToUpdate != null)
@@ -118,14 +118,14 @@ namespace GarmeNo.Pages
                             // When only pending lines are shown, the scanned line leaves the list;
                             // otherwise it is replaced in place, or put at the top if absent.
                             if (!IsAllReceived)
-                                a1.Remove(itemToUpdate);
+                                visibleLines.Remove(itemToUpdate);
                             else
                             {
-                                var index = a1.IndexOf(itemToUpdate);
+                                var index = visibleLines.IndexOf(itemToUpdate);
                                 if (index < 0)
-                                    a1.Insert(0, itemToUpdate);
+                                    visibleLines.Insert(0, itemToUpdate);
                                 else
-                                    a1[index] = itemToUpdate;
+                                    visibleLines[index] = itemToUpdate;
                             }
 
                             itemToUpdate.EnteredReceivedQty += 1;

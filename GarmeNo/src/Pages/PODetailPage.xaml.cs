@@ -377,17 +377,17 @@ namespace GarmeNo.Pages
             // maximum quantity.
             var entry = (Entry)((StackLayout)button.Parent).Children[2];
             var tempText = entry.Text;
-            double num = 0;
-            if (double.TryParse(tempText, out num))
+            double quantity = 0;
+            if (double.TryParse(tempText, out quantity))
             {
-                num--;
+                quantity--;
                 // The count is clamped at zero; the -1 below is sent only when the entry changed,
                 // so text that does not parse is left as it is and sends nothing.
-                if (num < 0)
+                if (quantity < 0)
                 {
-                    num = 0;
+                    quantity = 0;
                 }
-                entry.Text = num.ToString();
+                entry.Text = quantity.ToString();
             }
             // The line is marked received and updated only when its quantity changed.
             if (entry.Text != tempText)
@@ -397,7 +397,7 @@ namespace GarmeNo.Pages
             }
             // Reaching zero returns the line to uncounted, mirroring the collapse logic in the tap
             // handler.
-            if ((int)num == 0)
+            if ((int)quantity == 0)
             {
                 item.isItemReceived = false;
             }
@@ -418,8 +418,8 @@ namespace GarmeNo.Pages
             var entry = (Entry)((StackLayout)button.Parent).Children[2];
             var maxQuantity = Convert.ToDouble(entry.Placeholder);
             var tempText = entry.Text;
-            double num = 0;
-            if (double.TryParse(tempText, out num))
+            double quantity = 0;
+            if (double.TryParse(tempText, out quantity))
             {
                 // A maximum of zero means there is nothing ordered to receive, which is reported
                 // separately from the over-count error.
@@ -430,13 +430,13 @@ namespace GarmeNo.Pages
                 }
                 // The check is made before incrementing, so with a maximum of 5 the last allowed
                 // press moves the count from 4 to 5.
-                if (num >= maxQuantity)
+                if (quantity >= maxQuantity)
                 {
                     await DisplayAlert(LanguageExtension.Localize("Error_Title"), LanguageExtension.Localize("TotalMustBeLessThanOrEqual"), LanguageExtension.Localize("Ok_Text"));
                     return;
                 }
-                num++;
-                entry.Text = num.ToString();
+                quantity++;
+                entry.Text = quantity.ToString();
                 item.remainingQty = 1;
                 item.receivedQty = item.receivedQty + 1;
                 await viewModel.UpdatePOItem(item);
@@ -465,16 +465,16 @@ namespace GarmeNo.Pages
             var maxQuantity = Convert.ToDouble(entry.Placeholder);
             var tempText = entry.Text;
 
-            double num = 0;
-            // On a parse failure num stays 0, so the line below is saved with a quantity of zero.
-            if (!double.TryParse(tempText, out num))
+            double quantity = 0;
+            // On a parse failure quantity stays 0, so the line below is saved as zero.
+            if (!double.TryParse(tempText, out quantity))
             {
                 entry.Text = "0";
             }
             var item = (PurchaseOrderLineItem)entry.BindingContext;
             // An over-limit value is reverted to the stored receivedQty, which is within the
             // limit.
-            if (num > maxQuantity)
+            if (quantity > maxQuantity)
             {
                 DisplayAlert(LanguageExtension.Localize("Error_Title"), LanguageExtension.Localize("TotalMustBeLessThanOrEqual"), LanguageExtension.Localize("Ok_Text"));
                 entry.Text = item.receivedQty.ToString();
@@ -483,7 +483,7 @@ namespace GarmeNo.Pages
 
             // The typed total becomes a delta: typing 7 when 4 were received gives remainingQty 3
             // and receivedQty 7.
-            item.remainingQty = num - item.receivedQty;
+            item.remainingQty = quantity - item.receivedQty;
             item.isItemReceived = true;
             item.IsCurrentlyUpdate = true;
             item.receivedQty = item.receivedQty + item.remainingQty;

@@ -7,7 +7,7 @@ namespace GarmeNo.Pages
     public partial class ReceivePage : ReceivePageXaml
     {
 
-        int i = 0;
+        int popupLatch = 0;
         bool isDisAppearCalledEver = false;
 
         public ReceivePage()
@@ -76,9 +76,9 @@ namespace GarmeNo.Pages
         {
             if (Helpers.Settings.AccessToken != null)
             {
-                // i acts as a once-only latch: the no-orders popup is decided on the first
+                // popupLatch is a once-only latch: the no-orders popup is decided on the first
                 // appearance after sign-in and never again, even if POList changes later.
-                if(i == 0) {
+                if(popupLatch == 0) {
                     // This value is always overwritten by the count check below, so only
                     // POList.Count decides the popup.
                     ViewModel.IsPopupGridVisible = !PopupNotPermissionGrid.IsVisible;
@@ -90,7 +90,7 @@ namespace GarmeNo.Pages
                     {
                         ViewModel.IsPopupGridVisible = false;
                     }
-                    i = 1;
+                    popupLatch = 1;
                 }
             }
         }

@@ -28,15 +28,15 @@ namespace GarmeNo.Droid.DependencyServices
             // the same file and the second replaces the first.
             var filename = DateTime.Now.ToString("dd-MMM-yyy-h-mm-t");
             var filePath = Path.Combine(path, string.Format("{0}.csv", filename));
-            string s = "sku, quantity, name\n";
+            string csv = "sku, quantity, name\n";
             
             foreach (ProductStockDto productStock in productList)
             {
                 // The name is quoted (quotes doubled), so a comma or newline in it stays in its column.
-                s += string.Format("{0},{1},\"{2}\"\n", productStock.Barcode, productStock.ActualCounted, productStock.ProductName?.Replace("\"", "\"\""));
+                csv += string.Format("{0},{1},\"{2}\"\n", productStock.Barcode, productStock.ActualCounted, productStock.ProductName?.Replace("\"", "\"\""));
             }
 
-            File.WriteAllText(filePath, s);
+            File.WriteAllText(filePath, csv);
             // Returns the name without folder or extension; callers pass it to ShowShareSheet.
             return filename;
         }
