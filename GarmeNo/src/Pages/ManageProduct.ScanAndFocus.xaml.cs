@@ -27,11 +27,11 @@ namespace GarmeNo.Pages
         {
             if(!viewModel.IsAuthenticated)
             {
-                var barcodeItem = new ProStockDatabaseService();
-                var itemList = await barcodeItem.GetItemsAsync();
+                var productStockDatabase = new ProStockDatabaseService();
+                var itemList = await productStockDatabase.GetItemsAsync();
                 // Built up front but used only when no list or database match exists. Its Id is
                 // one more than the highest stored Id, so it stays unique when rows are deleted.
-                var ProductTest = new ProductStockDto()
+                var newProduct = new ProductStockDto()
                 {
                     Id = itemList.Select(x => x.Id).DefaultIfEmpty().Max() + 1,
                     StockTakeId = viewModel.SelectedStockTakeId,
@@ -81,23 +81,23 @@ namespace GarmeNo.Pages
 
                     // A code with no match is stored as a new counted entry with a count of one.
                     // It is shown only when all items are listed.
-                    ProductTest.Iscounted = true;
-                    ProductTest.IsCurrentlyUpdate = true;
+                    newProduct.Iscounted = true;
+                    newProduct.IsCurrentlyUpdate = true;
                     if (IsAllCounted == true)
                     {
-                        viewModel.ProductList.Insert(0, ProductTest); 
+                        viewModel.ProductList.Insert(0, newProduct); 
                     }
-                    await proStockDatabase.InsertItemAsync(ProductTest);
+                    await proStockDatabase.InsertItemAsync(newProduct);
                 }
             }
             else
             {
-                var updateCount = new ProStockDatabaseService();
+                var productStockDatabase = new ProStockDatabaseService();
 
                 var product = viewModel.ProductList.Where(x => x.Barcode == barcode).FirstOrDefault();
                 if(product == null )
                 {
-                    var item = await updateCount.GetItemWithBarcode(barcode, viewModel.SelectedStockTakeId);
+                    var item = await productStockDatabase.GetItemWithBarcode(barcode, viewModel.SelectedStockTakeId);
                     product = item;
                 }
                 // The online lookup is tried only after both local sources miss. A result counts

@@ -26,10 +26,10 @@ namespace GarmeNo.Pages
         StockDatabaseService stockDatabase;
         StockService stockService = new StockService();
         public bool IsAllCounted;
-        string tempUncontedFilter = string.Empty;
-        string tempcontedFilter = string.Empty;
-        double Count;
-        int Id;
+        string uncountedTabFilter = string.Empty;
+        string countedTabFilter = string.Empty;
+        double lastSentCount;
+        int lastSentProductId;
 
         public ManageProduct()
         {
@@ -40,7 +40,7 @@ namespace GarmeNo.Pages
             InitializeViews();
         }
 
-        public ManageProduct(int Id, string outletName = null, DateTime? creationTime = null)
+        public ManageProduct(int stockTakeId, string outletName = null, DateTime? creationTime = null)
         {
             InitializeComponent();
 
@@ -48,11 +48,11 @@ namespace GarmeNo.Pages
             DetailGrid.IsVisible = false;
             ViewModel.ManageProductPage = this;
 
-            SetDetail(Id, outletName, creationTime);
+            SetDetail(stockTakeId, outletName, creationTime);
             InitializeViews();
         }
 
-        private void SetDetail(int Id, string outletName = null, DateTime? creationTime = null, POResultItem pOResultItem = null)
+        private void SetDetail(int stockTakeId, string outletName = null, DateTime? creationTime = null, POResultItem pOResultItem = null)
         {
             ViewModel.OutletName = outletName;
             ViewModel.CreationTime = creationTime;
@@ -71,7 +71,7 @@ namespace GarmeNo.Pages
             proStockDatabase = new ProStockDatabaseService();
             stockDatabase = new StockDatabaseService();
             viewModel = (ManageProductViewModel)BindingContext;
-            viewModel.SelectedStockTakeId = Id;
+            viewModel.SelectedStockTakeId = stockTakeId;
         }
 
         void InitializeViews()
@@ -319,8 +319,8 @@ namespace GarmeNo.Pages
 
                                 await proStockDatabase.SaveItemAsync(product);
                                 // The count sent below becomes the last one sent, as in UpdateItem.
-                                Id = product.Id;
-                                Count = product.ActualCounted;
+                                lastSentProductId = product.Id;
+                                lastSentCount = product.ActualCounted;
                             }
                             else
                             {
@@ -333,7 +333,7 @@ namespace GarmeNo.Pages
                             }
 
                             //update value on database
-                            var UpdateStockDTO = new UpdateStockDTO
+                            var updateStockDto = new UpdateStockDTO
                             {
                                 id = product.Id,
                                 actualCounted = product.ActualCounted.ToString(),
@@ -344,7 +344,7 @@ namespace GarmeNo.Pages
                             // local save above happens either way.
                             if (!string.IsNullOrEmpty(Settings.AccessToken))
                             {
-                                await stockService.UpdateStockTake1(UpdateStockDTO);
+                                await stockService.UpdateStockTake(updateStockDto);
                             }
                         }
                         catch (Exception ex)
@@ -413,8 +413,8 @@ namespace GarmeNo.Pages
 
                         if (viewModel.ProductList.Count <= 0)
                         {
-                            var m = await stockDatabase.GetItemAsync(viewModel.SelectedStockTakeId);
-                            await stockDatabase.DeleteItemAsync(m);
+                            var stockTake = await stockDatabase.GetItemAsync(viewModel.SelectedStockTakeId);
+                            await stockDatabase.DeleteItemAsync(stockTake);
                             await proStockDatabase.ClearAsync(viewModel.SelectedStockTakeId);
                         }
                     }
@@ -476,8 +476,8 @@ namespace GarmeNo.Pages
         {
             // Each tab keeps its own filter text, so switching tabs saves the current filter for
             // the tab being left and restores the one last used on the tab being opened.
-            tempUncontedFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
-            ViewModel.FilterText = tempcontedFilter;
+            uncountedTabFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
+            ViewModel.FilterText = countedTabFilter;
             SetSelectedTab(true);
             var list = await proStockDatabase.GetItemsWithIsCounted(1, viewModel.SelectedStockTakeId);
             viewModel.ProductList = viewModel.MainproductList = new ObservableCollection<ProductStockDto>(list);
@@ -492,8 +492,8 @@ namespace GarmeNo.Pages
         {
             try
             {
-                tempcontedFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
-                ViewModel.FilterText = tempUncontedFilter;
+                countedTabFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
+                ViewModel.FilterText = uncountedTabFilter;
                 SetSelectedTab(false);
                 var list = await proStockDatabase.GetItemsWithIsCounted(0, viewModel.SelectedStockTakeId);
                 viewModel.ProductList = viewModel.MainproductList = new ObservableCollection<ProductStockDto>(list);
@@ -559,10 +559,10 @@ namespace GarmeNo.Pages
         {
             // Repeated calls for the same product with an unchanged count are skipped, which
             // avoids a second save and server update when several handlers fire for one edit.
-            if (Id == product.Id && Count == product.ActualCounted)
+            if (lastSentProductId == product.Id && lastSentCount == product.ActualCounted)
                 return;
-            Id = product.Id;
-            Count = product.ActualCounted;
+            lastSentProductId = product.Id;
+            lastSentCount = product.ActualCounted;
             // On the uncounted tab a count of zero keeps the item uncounted even though the caller
             // has marked it counted.
             if (!IsAllCounted && (int)product.ActualCounted == 0)
@@ -573,7 +573,7 @@ namespace GarmeNo.Pages
             var ProStockDatabse = new ProStockDatabaseService();
             await ProStockDatabse.SaveItemAsync(product);
 
-            var UpdateStockDTO = new UpdateStockDTO()
+            var updateStockDto = new UpdateStockDTO()
             {
                 id = product.Id,
                 actualCounted = product.ActualCounted.ToString(),
@@ -582,7 +582,7 @@ namespace GarmeNo.Pages
 
             if (!string.IsNullOrEmpty(Settings.AccessToken))
             {
-                await stockService.UpdateStockTake1(UpdateStockDTO);
+                await stockService.UpdateStockTake(updateStockDto);
             }
         }
 

@@ -20,8 +20,8 @@ namespace GarmeNo.Pages
         private ProStockDatabaseService proStockDatabase;
         private PODetailViewModel viewModel;
 
-        private string tempUncontedFilter = string.Empty;
-        private string tempcontedFilter = string.Empty;
+        private string uncountedTabFilter = string.Empty;
+        private string countedTabFilter = string.Empty;
 
         private ZXingScannerView zxing;
         private bool isLight = false;
@@ -115,8 +115,8 @@ namespace GarmeNo.Pages
             // Each tab keeps its own filter text. The current text is parked for this tab before
             // the other tab's saved text is restored, so switching back and forth keeps both
             // searches.
-            tempUncontedFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
-            ViewModel.FilterText = tempcontedFilter;
+            uncountedTabFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
+            ViewModel.FilterText = countedTabFilter;
             SetSelectedTab(true);
             if (ViewModel.MainPODetailList != null)
             {
@@ -134,8 +134,8 @@ namespace GarmeNo.Pages
 
         private void OnUnCountedClicked(object sender, EventArgs args)
         {
-            tempcontedFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
-            ViewModel.FilterText = tempUncontedFilter;
+            countedTabFilter = ViewModel.FilterText == null ? string.Empty : ViewModel.FilterText;
+            ViewModel.FilterText = uncountedTabFilter;
             SetSelectedTab(false);
             if (ViewModel.MainPODetailList != null)
             {

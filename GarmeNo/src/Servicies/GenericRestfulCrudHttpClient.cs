@@ -290,22 +290,22 @@ namespace GarmeNo.Servicies
         {
             try
             {
-                var _currentUserId = "test";
+                var currentUserId = "test";
                 // An explicit userid takes precedence over the signed-in user.
                 if (userid == null)
                 {
                     if (Settings.CurrentUserId.ToString() != null)
-                        _currentUserId = Settings.CurrentUserId.ToString();
+                        currentUserId = Settings.CurrentUserId.ToString();
                 }
                 else
-                    _currentUserId = userid;
+                    currentUserId = userid;
                 var content = new Dictionary<string, string>
                 {
                     { "grant_type", "client_credentials" },
                     { "client_id", "YOUR_CLIENT_ID" },
                     { "client_secret", "YOUR_CLIENT_SECRET"},
                     { "storename", Settings.TenantName },
-                    { "user_id", _currentUserId },
+                    { "user_id", currentUserId },
                 };
                 var handler = new HttpClientHandler();
                 handler.UseDefaultCredentials = false; //overriding the credentials

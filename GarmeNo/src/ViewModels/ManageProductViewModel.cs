@@ -341,10 +341,10 @@ namespace GarmeNo.ViewModels
         /// <summary>
         /// Called with a first-page response and the items gathered so far; with null arguments it
         /// only fetches the next page using the tab's stored total and offset. isFirstCall clears
-        /// the cached items for this stock count before saving, and isContedlist picks the tab: its
+        /// the cached items for this stock count before saving, and isCountedList picks the tab: its
         /// lines, its total, its offset, its "more data" flag and the rows shown after saving.
         /// </summary>
-        private async System.Threading.Tasks.Task GetMoreStockTakesByPaging(ListResponseModel<ProductStockDto> productResponse, ObservableCollection<ProductStockDto> totalProductList, bool isFirstCall = false,bool isContedlist = false)
+        private async System.Threading.Tasks.Task GetMoreStockTakesByPaging(ListResponseModel<ProductStockDto> productResponse, ObservableCollection<ProductStockDto> totalProductList, bool isFirstCall = false,bool isCountedList = false)
         {
             try
             {
@@ -355,7 +355,7 @@ namespace GarmeNo.ViewModels
                 int maxResultCount = 100;
                 // Each tab keeps its own total, as it keeps its own offset: CountedTotalRecord for
                 // counted, TotalRecord for uncounted.
-                int totalRecord = isContedlist ? CountedTotalRecord : TotalRecord;
+                int totalRecord = isCountedList ? CountedTotalRecord : TotalRecord;
 
                 if (productResponse != null && productResponse.success && productResponse.result != null && productResponse.result.totalCount > 0)
                 {
@@ -364,7 +364,7 @@ namespace GarmeNo.ViewModels
                     // gathered items are saved and no further page is fetched.
                     if (totalRecord <= maxResultCount)
                     {
-                        await SaveInLocalDatabase(isFirstCall, totalProductList, isContedlist);
+                        await SaveInLocalDatabase(isFirstCall, totalProductList, isCountedList);
                         return;
                     }
                     else
@@ -375,15 +375,15 @@ namespace GarmeNo.ViewModels
                         totalRecord = totalRecord - maxResultCount;
                         _ = DateTime.Now;
                     }
-                    if (isContedlist)
+                    if (isCountedList)
                         CountedTotalRecord = totalRecord;
                     else
                         TotalRecord = totalRecord;
                 }
 
-                    if (maxResultCount >= totalRecord - (isContedlist ? this.CountedSkipcount : this.Skipcount))
+                    if (maxResultCount >= totalRecord - (isCountedList ? this.CountedSkipcount : this.Skipcount))
                     {
-                    if (isContedlist)
+                    if (isCountedList)
                     {
                         this.IsMoreCountedDataAvailable = false;
                     }
@@ -395,7 +395,7 @@ namespace GarmeNo.ViewModels
                     }
                     else
                     {
-                    if (isContedlist)
+                    if (isCountedList)
                     {
                         this.IsMoreCountedDataAvailable = true;
                     }
@@ -413,10 +413,10 @@ namespace GarmeNo.ViewModels
                 {
                     filter = "",
                     sorting = "productName asc",
-                    skipCount = (isContedlist ? this.CountedSkipcount : this.Skipcount) + maxResultCount,
+                    skipCount = (isCountedList ? this.CountedSkipcount : this.Skipcount) + maxResultCount,
                     maxResultCount = maxResultCount
                 };
-                productResponse = await stockServices.GetStockTakesPage(productFilter, this.SelectedStockTakeId, isContedlist);
+                productResponse = await stockServices.GetStockTakesPage(productFilter, this.SelectedStockTakeId, isCountedList);
                 if (productResponse != null)
                 {
                     foreach (var item in productResponse.result.items)
@@ -425,8 +425,8 @@ namespace GarmeNo.ViewModels
                     }
                 }
                
-            await SaveInLocalDatabase(isFirstCall, totalProductList, isContedlist);
-                if (isContedlist)
+            await SaveInLocalDatabase(isFirstCall, totalProductList, isCountedList);
+                if (isCountedList)
                     CountedSkipcount = CountedSkipcount + maxResultCount;
                 else
                     Skipcount = Skipcount + maxResultCount;
@@ -443,7 +443,7 @@ namespace GarmeNo.ViewModels
         /// before saving, so a first load replaces the cache instead of adding to it. The list is
         /// then read back from the database, so it also shows items that were already cached.
         /// </summary>
-        private async Task SaveInLocalDatabase(bool isFirstCall, ObservableCollection<ProductStockDto> totalProductList, bool isContedlist)
+        private async Task SaveInLocalDatabase(bool isFirstCall, ObservableCollection<ProductStockDto> totalProductList, bool isCountedList)
         {
             //Save data in local start
             if (isFirstCall)
@@ -451,7 +451,7 @@ namespace GarmeNo.ViewModels
                 await proStockDatabase.ClearAsync(this.SelectedStockTakeId);
             }
             await proStockDatabase.SaveItemListAsync(new ObservableCollection<Models.Product.ProductStockDto>(totalProductList));
-            var items = await proStockDatabase.GetItemsWithIsCounted(isContedlist ? 1 : 0, this.SelectedStockTakeId);
+            var items = await proStockDatabase.GetItemsWithIsCounted(isCountedList ? 1 : 0, this.SelectedStockTakeId);
 
             items = items.OrderBy(x => x.ProductName).ToList();
             // ProductList is a sorted copy of items, while MainproductList holds the unsorted list

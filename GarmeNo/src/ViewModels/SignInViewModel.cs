@@ -98,8 +98,8 @@ namespace GarmeNo.ViewModels
 
                 SelectServer(StoreWebAddress);
 
-                var prodService = new AccountRepository();
-                Response = await prodService.Login(Login);
+                var accountRepository = new AccountRepository();
+                Response = await accountRepository.Login(Login);
                 if (Response != null)
                 {
                     if (Response.success)
@@ -158,14 +158,14 @@ namespace GarmeNo.ViewModels
 
                         // Children are cast by position: 0 stock count, 1 receive, 2 add product,
                         // 3 settings. Reordering the HomePage tabs breaks these casts.
-                        var rootPage = (App.Instance.MainPage as HomePage).Children;
+                        var tabs = (App.Instance.MainPage as HomePage).Children;
                         //Get stock count screen
-                        ((rootPage[0] as NavigationPage).RootPage as StockTakgePage).LoggedIn();
+                        ((tabs[0] as NavigationPage).RootPage as StockTakgePage).LoggedIn();
                         //Receive page screen
-                        ((rootPage[1] as NavigationPage).RootPage as ReceivePage).LoggedIn();
+                        ((tabs[1] as NavigationPage).RootPage as ReceivePage).LoggedIn();
                         //Add Product Page
-                        ((rootPage[2] as NavigationPage).RootPage as AddProductPage).LoggedIn();
-                        ((rootPage[3] as NavigationPage).RootPage as SettingPage).LoggedIn();
+                        ((tabs[2] as NavigationPage).RootPage as AddProductPage).LoggedIn();
+                        ((tabs[3] as NavigationPage).RootPage as SettingPage).LoggedIn();
                         // The modal is closed only on this success path. Every failure leaves the
                         // user on the sign-in page.
                         await App.Instance.MainPage.Navigation.PopModalAsync();
@@ -246,7 +246,7 @@ namespace GarmeNo.ViewModels
             var Service = new StockService();
             OutletRoot OutletResponse = new OutletRoot();
             var outletDatabase = new OutletDatabaseServices();
-            OutletResponse = await Service.GetOutlets1();
+            OutletResponse = await Service.GetOutlets();
             // Stored outlets are replaced only when the server returns at least one. An empty list
             // keeps the previously saved outlets.
             if (OutletResponse.result.items.Count > 0)

@@ -134,7 +134,7 @@ namespace GarmeNo.ViewModels
             base.OnAppearing();
             FillNoOfstores();
             FillStoretype();
-            FillCounty();
+            FillCountry();
         }
         /// <summary>
         /// Returns true only when validation passes and the server reports success; a null response
@@ -258,7 +258,7 @@ namespace GarmeNo.ViewModels
             StoreType = new List<string>();
             StoreType = CommonLookupServices.GetBusinessType();
         }
-        void FillCounty()
+        void FillCountry()
         {
             CountryList = new List<CountriesDto>();
             CountryList = CommonLookupServices.GetCountryFromXml();

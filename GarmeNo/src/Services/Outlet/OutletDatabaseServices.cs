@@ -61,11 +61,11 @@ namespace GarmeNo.Services.Outlet
         /// An exception thrown while starting the insert comes back in the returned Task, so the
         /// caller's await throws it.
         /// </summary>
-        public Task<int> SaveItemListAsync(ObservableCollection<OutletDto> stockTakes)
+        public Task<int> SaveItemListAsync(ObservableCollection<OutletDto> outlets)
         {
             try
             {
-                return database.InsertAllAsync(stockTakes);
+                return database.InsertAllAsync(outlets);
             }
             catch (Exception ex)
             {

@@ -150,10 +150,10 @@ namespace GarmeNo.Services.Product
         /// </summary>
         private async Task<bool> DownladAndInsertProducts(ProductFilterModel filterRequest)
         {
-            var task = await service.GetAllProducts(filterRequest);
-            if (task != null && task.result != null && task.result.items.Count > 0)
+            var response = await service.GetAllProducts(filterRequest);
+            if (response != null && response.result != null && response.result.items.Count > 0)
             {
-                database.UpdateAllProducts(task.result.items);
+                database.UpdateAllProducts(response.result.items);
             }
             return true;
         }
@@ -168,14 +168,14 @@ namespace GarmeNo.Services.Product
         {
             try
             {
-                var task = await service.GetAllProducts(filterRequest);
-                if (task != null && task.result != null && task.result.items.Count > 0)
+                var response = await service.GetAllProducts(filterRequest);
+                if (response != null && response.result != null && response.result.items.Count > 0)
                 {
                     if (downloadedProduct == null)
                     {
                         downloadedProduct = new List<ProductDto>();
                     }
-                    downloadedProduct.AddRange(task.result.items);
+                    downloadedProduct.AddRange(response.result.items);
                 }
             }
             catch (Exception ex)

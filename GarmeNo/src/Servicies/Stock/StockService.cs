@@ -16,7 +16,7 @@ namespace GarmeNo.Servicies.Stock
     /// </summary>
     public class StockService
     {
-        public async Task<OutletRoot> GetOutlets1()
+        public async Task<OutletRoot> GetOutlets()
         {
             using (var client = new GenericRestfulCrudHttpClient<OutletRoot>())
             {
@@ -57,7 +57,7 @@ namespace GarmeNo.Servicies.Stock
             }
         }
 
-        public async Task<ResponseModel<object>> UpdateStockTake1(UpdateStockDTO dto)
+        public async Task<ResponseModel<object>> UpdateStockTake(UpdateStockDTO dto)
         {
             try
             {
