@@ -163,7 +163,7 @@ namespace GarmeNo.Pages
 			var notFoundText = new TranslateExtension { Text = "ProductNotFoundText" };
 			noMatchView.Children.Add(new Label
 			{
-				Text = (string)((IMarkupExtension)notFoundText).ProvideValue(null),
+				Text = (string)notFoundText.ProvideValue(null),
 				TextColor = Color.White,
 				FontSize = 14
 			});

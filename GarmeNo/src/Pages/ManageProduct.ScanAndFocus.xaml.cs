@@ -149,7 +149,7 @@ namespace GarmeNo.Pages
         
         void UnFocused_Entry(object sender, FocusEventArgs e)
         {
-            if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+            if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
             {
                 // This restores the scanner row to 35 star units on iOS, after the focus handler
                 // collapsed it.
@@ -159,7 +159,7 @@ namespace GarmeNo.Pages
 
         void Focused_Entry(object sender, FocusEventArgs e)
         {
-            if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
+            if (Xamarin.Forms.Device.RuntimePlatform == Device.iOS)
             {
                 // On iOS, the scanner row is collapsed while a count field is edited, leaving room
                 // for the keyboard.

@@ -233,8 +233,7 @@ namespace GarmeNo.Pages
                         var product = viewModel.ProductList.Where(x => x.Barcode == result.Text).FirstOrDefault();
                         if (product == null)
                         {
-                            var tempBarCode = await ProStockDatabse.GetItemWithBarcode(result.Text, viewModel.SelectedStockTakeId);
-                            product = tempBarCode;
+                            product = await ProStockDatabse.GetItemWithBarcode(result.Text, viewModel.SelectedStockTakeId);
                         }
                         if (product != null)
                         {
@@ -280,8 +279,7 @@ namespace GarmeNo.Pages
                             var product = viewModel.ProductList.Where(x => x.Barcode == result.Text).FirstOrDefault();
                             if (product == null)
                             {
-                                var tempBarCode = await scanDatabase.GetItemWithBarcode(result.Text, viewModel.SelectedStockTakeId);
-                                product = tempBarCode;
+                                product = await scanDatabase.GetItemWithBarcode(result.Text, viewModel.SelectedStockTakeId);
                             }
                             // Lookup order is the in-memory list, then the local database for this
                             // stock take, then the server; a server hit only counts if it belongs
@@ -590,7 +588,7 @@ namespace GarmeNo.Pages
         {
             // On iOS the scanner row is shrunk to a fixed 35 units whenever a count Entry loses
             // focus, leaving room for the keyboard.
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 ScannerGridHeight.Height = new GridLength(35, GridUnitType.Absolute);
             }

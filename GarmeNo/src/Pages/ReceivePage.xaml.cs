@@ -110,7 +110,7 @@ namespace GarmeNo.Pages
         {
             // On Android, before the page has ever disappeared, appearance is re-run by hand so
             // the title and list refresh after sign-in.
-            if (Device.RuntimePlatform == "Android" && !isDisAppearCalledEver)
+            if (Device.RuntimePlatform == Device.Android && !isDisAppearCalledEver)
             {
                 OnAppearing();
                 ViewModel.OnAppearing();

@@ -31,8 +31,7 @@ namespace GarmeNo.Servicies
       {
         if (CrossConnectivity.Current.IsConnected == true)
         {
-          var response = await service.Login(loginmodel);
-          return response;
+          return await service.Login(loginmodel);
         }
         else
         {
@@ -107,8 +106,7 @@ namespace GarmeNo.Servicies
     {
       using (var client = new GenericRestfulCrudHttpClient<ResponseModel<string>>())
       {
-        var response = await client.PostAsync("/api/Account", user, "");
-        return response;
+        return await client.PostAsync("/api/Account", user, "");
       }
     }
 
@@ -116,8 +114,7 @@ namespace GarmeNo.Servicies
     {
       using (var client = new GenericRestfulCrudHttpClient<ResponseModel<object>>())
       {
-        var response = await client.PostAsync("/Account/SendPasswordResetLink", input, "");
-        return response;
+        return await client.PostAsync("/Account/SendPasswordResetLink", input, "");
       }
     }
 
@@ -125,8 +122,7 @@ namespace GarmeNo.Servicies
     {
       using (var client = new GenericRestfulCrudHttpClient<ResponseModel<object>>())
       {
-        var response = await client.PostAsync("/api/services/app/shop/SendEmailToZohoSupport", input, "");
-        return response;
+        return await client.PostAsync("/api/services/app/shop/SendEmailToZohoSupport", input, "");
       }
     }
   }

@@ -47,7 +47,6 @@ namespace GarmeNo.Servicies
 
         public async Task<T> GetAsync(string service_method_name)
         {
-            int retryCount = 0;
             var responseMessage = await httpClient.GetAsync(service_method_name);
             if (responseMessage != null && responseMessage.IsSuccessStatusCode)
             {
@@ -59,7 +58,6 @@ namespace GarmeNo.Servicies
             {
                 // The renewed header applies to later requests on this client; this call still
                 // returns null.
-                retryCount++;
                 var accessToken = await RenewAccessToken();
                 if (accessToken != null)
                 {
@@ -314,8 +312,7 @@ namespace GarmeNo.Servicies
                 var client = new HttpClient(handler);
                 client.BaseAddress = new Uri(Settings.ServerUrl);
                 var request = new HttpRequestMessage(HttpMethod.Post, "oauth/token");
-                var formUrlEncodedContent = new FormUrlEncodedContent(content);
-                request.Content = formUrlEncodedContent;
+                request.Content = new FormUrlEncodedContent(content);
                 // The stored string is sent raw, including its scheme prefix, as the Authorization
                 // value for the token endpoint.
                 request.Headers.Add("Authorization", Settings.AccessToken);
@@ -325,10 +322,9 @@ namespace GarmeNo.Servicies
                     var res = await response.Content.ReadAsStringAsync();
                     if (!string.IsNullOrEmpty(res))
                     {
-                        var model = JsonConvert.DeserializeObject<AccessTockenDto>(res);
                         // The caller joins token_type and access_token into the stored token, and
                         // that value is reused by later renewals.
-                        return model;
+                        return JsonConvert.DeserializeObject<AccessTockenDto>(res);
                     }
                 }
             }

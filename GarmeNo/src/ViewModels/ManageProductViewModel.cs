@@ -219,8 +219,6 @@ namespace GarmeNo.ViewModels
                 {
                     try
                     {
-                        ObservableCollection<ProductStockDto> totalProductList = new ObservableCollection<ProductStockDto>();
-
                         ListResponseModel<ProductStockDto> productResponse = await stockServices.GetStockTakesPage(productFilter, this.SelectedStockTakeId, ManageProductPage.IsAllCounted);
                         if (productResponse != null)
                         {
@@ -373,7 +371,6 @@ namespace GarmeNo.ViewModels
                         // totalCount 250 leaves 150. Less the tab's offset, it is what is left
                         // before each later page, and more data is flagged while that exceeds 100.
                         totalRecord = totalRecord - maxResultCount;
-                        _ = DateTime.Now;
                     }
                     if (isCountedList)
                         CountedTotalRecord = totalRecord;

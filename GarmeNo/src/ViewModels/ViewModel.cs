@@ -31,8 +31,7 @@ namespace GarmeNo.ViewModels
         #endregion
 
         public double GetDiffHoursFromLastUpdate(string timeKey) {
-            bool isContainsTimestamp = Xamarin.Forms.Application.Current.Properties.ContainsKey(timeKey);
-            if (isContainsTimestamp) {
+            if (Xamarin.Forms.Application.Current.Properties.ContainsKey(timeKey)) {
                 // A stored value that is not a DateTime becomes null here, and .Value then throws.
                 var lastTimeStamp = Xamarin.Forms.Application.Current.Properties[timeKey] as DateTime?;
                 // Uses local time: saved at 06:00, now 18:30, gives 12.5.

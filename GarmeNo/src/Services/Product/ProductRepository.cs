@@ -50,7 +50,7 @@ namespace GarmeNo.Services.Product
             ProductFilterModel productFilter = new ProductFilterModel
             {
                 modifiedDateTime = lastSyncDate.Value,
-                maxResultCount = 1,
+                maxResultCount = MAX_RESULT,
                 skipCount = 0,
                 outletId = outletId,
                 filter = filter,
@@ -223,7 +223,7 @@ namespace GarmeNo.Services.Product
                         int count = products.result.totalCount;
                         int pageCount = 1;
                         MAX_RESULT = 100;
-                        if (count > 100)
+                        if (count > MAX_RESULT)
                         {
                             // Again the division is on ints. For example, 250 items gives
                             // pageCount 2, and the loop runs i = 0..2.
