@@ -1,5 +1,5 @@
 // Stand-in for the shop's back office (the web server the phone app signs in to and posts to).
-// A small local server: it answers the paths the app calls (GAPS.md §9), in the app's JSON shapes,
+// A small local server: it answers the paths the app calls, in the app's JSON shapes,
 // from in-memory state loaded at start from data.json. The app reaches it as its HTTP proxy, so
 // request lines arrive in absolute form; Kestrel routes them on their path and the host is ignored.
 // Listens on http://127.0.0.1:5080 unless --urls says otherwise.
@@ -69,7 +69,7 @@ app.Use(async (ctx, next) =>
     }
 });
 
-// E1: sign-in. A failed sign-in is a business failure (500 with the envelope), never a 401.
+// Sign-in. A failed sign-in is a business failure (500 with the envelope), never a 401.
 app.MapPost("/api/Account", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -83,7 +83,7 @@ app.MapPost("/api/Account", async (HttpContext ctx) =>
     return Ok(shop.IssueToken(user));
 });
 
-// E4: token renewal, form-encoded. The stored token arrives raw ("bearer xyz") in Authorization.
+// Token renewal, form-encoded. The stored token arrives raw ("bearer xyz") in Authorization.
 app.MapPost("/oauth/token", async (HttpContext ctx) =>
 {
     var form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : FormCollection.Empty;
@@ -101,7 +101,7 @@ app.MapPost("/oauth/token", async (HttpContext ctx) =>
     return Results.Json(new { access_token = shop.IssueToken(user), token_type = "bearer" }, jsonOut);
 });
 
-// E2: a user of the store by user name or email, %-encoded in the query; a '+' is kept as is.
+// A user of the store by user name or email, %-encoded in the query; a '+' is kept as is.
 app.MapPost("/api/services/app/user/GetUserByUserNameOrEmail", (HttpContext ctx) =>
 {
     var name = RawQueryValue(ctx, "name");
@@ -121,7 +121,7 @@ app.MapPost("/api/services/app/user/GetUserByUserNameOrEmail", (HttpContext ctx)
     });
 });
 
-// E3: the store's subscription, always one that has ended (yesterday); no data or option changes it.
+// The store's subscription, always one that has ended (yesterday); no data or option changes it.
 app.MapPost("/api/services/app/edition/GetAccountDetail", () => Ok(new
 {
     tenantId = shop.Tenant.Id,
@@ -129,7 +129,7 @@ app.MapPost("/api/services/app/edition/GetAccountDetail", () => Ok(new
     edition = new { tenantId = shop.Tenant.Id, id = shop.Tenant.EditionId, displayName = shop.Tenant.EditionName }
 }));
 
-// E5: password reset link; only recorded here.
+// Password reset link; only recorded here.
 app.MapPost("/Account/SendPasswordResetLink", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -148,7 +148,7 @@ app.MapPost("/Account/SendPasswordResetLink", async (HttpContext ctx) =>
     return Ok(null);
 });
 
-// E6: "get in touch" form; only recorded here.
+// "get in touch" form; only recorded here.
 app.MapPost("/api/services/app/shop/SendEmailToZohoSupport", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -156,14 +156,14 @@ app.MapPost("/api/services/app/shop/SendEmailToZohoSupport", async (HttpContext 
     return Ok(null);
 });
 
-// N1: outlets for the pickers.
+// Outlets for the pickers.
 app.MapPost("/api/services/app/outlet/GetOutletsForCombobox", () => Ok(new
 {
     totalCount = shop.Outlets.Count,
     items = shop.Outlets.Select((o, i) => new { value = o.Id, displayText = o.Name, isSelected = i == 0 }).ToList()
 }));
 
-// N2: stock takes, newest first. status=0 is every status, another number that status only.
+// Stock takes, newest first. status=0 is every status, another number that status only.
 app.MapPost("/api/services/app/stockTake/GetStockTakes", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -178,7 +178,7 @@ app.MapPost("/api/services/app/stockTake/GetStockTakes", async (HttpContext ctx)
     return Ok(Page(takes, body, StockTakeJson));
 });
 
-// N3: the lines of a stock take, counted or not, by product name.
+// The lines of a stock take, counted or not, by product name.
 app.MapPost("/api/services/app/stockTake/GetStockTakeDetails", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -196,7 +196,7 @@ app.MapPost("/api/services/app/stockTake/GetStockTakeDetails", async (HttpContex
     return Ok(Page(lines, body, l => LineJson(take, l)));
 });
 
-// N4: one line of a stock take by barcode, or no items.
+// One line of a stock take by barcode, or no items.
 app.MapPost("/api/services/app/stockTake/GetStockTakeDetailByBarcode", (HttpContext ctx) =>
 {
     var take = shop.StockTakes.FirstOrDefault(s => s.Id == QueryInt(ctx, "stockTakeId"));
@@ -209,7 +209,7 @@ app.MapPost("/api/services/app/stockTake/GetStockTakeDetailByBarcode", (HttpCont
     return Ok(new { totalCount = lines.Count, items = lines.Select(l => LineJson(take, l)).ToList() });
 });
 
-// N5: a line's count.
+// A line's count.
 app.MapPost("/api/services/app/stockTake/UpdateStockTakeDetail", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -232,7 +232,7 @@ app.MapPost("/api/services/app/stockTake/UpdateStockTakeDetail", async (HttpCont
     return Ok(null);
 });
 
-// N6: a line's count back to nothing.
+// A line's count back to nothing.
 app.MapPost("/api/services/app/stockTake/DeleteCountFromStockTake", (HttpContext ctx) =>
 {
     var (take, line) = FindTakeLine(QueryInt(ctx, "id"));
@@ -249,7 +249,7 @@ app.MapPost("/api/services/app/stockTake/DeleteCountFromStockTake", (HttpContext
     return Ok(null);
 });
 
-// N7: a new stock take: every product of the outlet (full count) or the listed ones (partial).
+// A new stock take: every product of the outlet (full count) or the listed ones (partial).
 app.MapPost("/api/services/app/stockTake/CreateStockTake", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -305,7 +305,7 @@ app.MapPost("/api/services/app/stockTake/CreateStockTake", async (HttpContext ct
     return Ok(StockTakeJson(take));
 });
 
-// N8: products whose name, SKU or barcode contains the filter, with their stock at the outlet.
+// Products whose name, SKU or barcode contains the filter, with their stock at the outlet.
 app.MapPost("/api/services/app/stock/GetSearchedInventory", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -330,7 +330,7 @@ app.MapPost("/api/services/app/stock/GetSearchedInventory", async (HttpContext c
     return Ok(new { totalCount = items.Count, items });
 });
 
-// N9: a new product with its on-hand stock at one outlet.
+// A new product with its on-hand stock at one outlet.
 app.MapPost("/api/services/app/purchaseOrder/CreatePOProduct", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -375,7 +375,7 @@ app.MapPost("/api/services/app/purchaseOrder/CreatePOProduct", async (HttpContex
     return Ok(new { id = product.Id, name = product.Name, sku = product.Sku, barCode = product.Barcode, outletId = outlet.Id, onHandStock = onHand });
 });
 
-// N10: purchase orders, newest first.
+// Purchase orders, newest first.
 app.MapPost("/api/services/app/purchaseOrder/GetPurchaseOrders", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -392,7 +392,7 @@ app.MapPost("/api/services/app/purchaseOrder/GetPurchaseOrders", async (HttpCont
     return Ok(Page(orders, body, o => OrderJson(o, false)));
 });
 
-// N11: one purchase order with its lines.
+// One purchase order with its lines.
 app.MapPost("/api/services/app/purchaseOrder/GetDetail", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -400,7 +400,7 @@ app.MapPost("/api/services/app/purchaseOrder/GetDetail", async (HttpContext ctx)
     return order == null ? Fail("Purchase order not found") : Ok(OrderJson(order, true));
 });
 
-// N12: the received total of one line (clamped to 0..quantity); stock and order status follow.
+// The received total of one line (clamped to 0..quantity); stock and order status follow.
 app.MapPost("/api/services/app/purchaseOrder/ReceiveLineItem", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
@@ -499,7 +499,7 @@ object OrderJson(PurchaseOrder o, bool withLines)
     };
     if (withLines)
     {
-        // remainingQty is left out: the app fills it with the change it sends back (N12).
+        // remainingQty is left out: the app fills it with the change it sends to ReceiveLineItem.
         json["purchaseOrderLineItems"] = o.Lines.Select((l, i) =>
         {
             var p = shop.FindProduct(l.ProductId);

@@ -1,4 +1,4 @@
-// One test a job (issues 8-13), driven through the host as a user would, plus the error paths of
+// One test a job, driven through the host as a user would, plus the error paths of
 // sign-in and add product.
 using System.Text.Json;
 using System.Text.RegularExpressions;
