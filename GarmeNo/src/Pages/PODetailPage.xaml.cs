@@ -198,11 +198,11 @@ namespace GarmeNo.Pages
                     // The copy is assumed not to carry the edit state, so the entered quantity,
                     // expanded flag and pending-update flag are copied over by hand; dropping one
                     // of these would lose the user's edit when the row collapses.
-                    var itemetails = itemResult.Copy();
-                    itemetails.enteredReceivedQty = itemResult.enteredReceivedQty;
-                    itemetails.isVisible = itemResult.isVisible;
-                    itemetails.IsCurrentlyUpdate = itemResult.IsCurrentlyUpdate;
-                    itemResult = itemetails;
+                    var itemCopy = itemResult.Copy();
+                    itemCopy.enteredReceivedQty = itemResult.enteredReceivedQty;
+                    itemCopy.isVisible = itemResult.isVisible;
+                    itemCopy.IsCurrentlyUpdate = itemResult.IsCurrentlyUpdate;
+                    itemResult = itemCopy;
 
                     // Replacing the entries with a copy, rather than mutating the tapped object,
                     // makes the observable collections raise a replace notification so the row is
@@ -314,14 +314,14 @@ namespace GarmeNo.Pages
                         }
                         else
                         {
-                            var tempPres = tempList.IndexOf(tempList.Where(x => x.barCode == tempbarcode).FirstOrDefault());
-                            if (tempPres < 0)
+                            var index = tempList.IndexOf(tempList.Where(x => x.barCode == tempbarcode).FirstOrDefault());
+                            if (index < 0)
                             {
                                 tempList.Insert(0, foundItem);
                             }
                             else
                             {
-                                tempList[tempPres] = foundItem;
+                                tempList[index] = foundItem;
                             }
                         }
                         foundItem.EnteredReceivedQty += 1;

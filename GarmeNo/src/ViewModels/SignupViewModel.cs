@@ -169,9 +169,7 @@ namespace GarmeNo.ViewModels
                     };
 
                     AccountRepository accountRepository = new AccountRepository();
-                    ResponseModel<object> response;
-
-                    response = await accountRepository.SendInfotoSupport(model);
+                    ResponseModel<object> response = await accountRepository.SendInfotoSupport(model);
                     if (response == null)
                     {
                         return false;
